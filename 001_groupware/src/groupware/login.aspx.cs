@@ -1,0 +1,102 @@
+namespace groupware
+{
+	using System;
+	using System.Data;
+	using System.Web;
+	using System.Web.UI.WebControls;
+	using System.Web.UI.HtmlControls;
+	using System.Data.SqlClient;
+
+	public class login : System.Web.UI.Page
+	{
+		protected System.Web.UI.WebControls.Label Label3;
+		protected System.Web.UI.WebControls.Label Label1;
+		protected System.Web.UI.WebControls.TextBox TextBox1;
+		protected System.Web.UI.WebControls.Label Label2;
+		protected System.Web.UI.WebControls.TextBox TextBox2;
+		protected System.Web.UI.WebControls.Button Button1;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			RegisterStartupScript("setfocus", "<script language='JavaScript'>document.getElementById('TextBox1').focus();</script>");
+
+			if(Request.QueryString["1"] != null && Request.QueryString["2"] != null)
+			{
+				Session["ID"] = Request.QueryString["1"].ToString();
+				Session["Pass"] = Request.QueryString["2"].ToString();
+				string strDBConnect = "server=localhost;database=Groupware;User ID=" + (string)Session["ID"] + ";Password=" + (string)Session["Pass"];
+
+				try
+				{
+					using(SqlConnection con = new SqlConnection(strDBConnect))
+					{
+						con.Open();
+						SqlCommand com = new SqlCommand("SELECT UserName FROM tb_User WHERE UserID = @UserID ", con);
+						com.Parameters.Add(new SqlParameter("@UserID", Request.QueryString["1"].ToString()));
+						SqlDataReader read = com.ExecuteReader();
+						if(read.Read())
+							Session["Name"] = read.GetString(0);
+						read.Close();
+
+						Label3.Text = "";
+						Response.Redirect("top.aspx");
+					}
+				}
+				catch(Exception ex)
+				{
+					Label3.Text = ex.Message.ToString();
+				}
+			}
+		}
+
+		#region Web フォーム デザイナ generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: この呼び出しは、ASP.NET Web フォーム デザイナで必要です。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// デザイナ サポートに必要なメソッドです。このメソッドの内容を
+		/// コード エディタで変更しないでください。
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.Button1.Click += new System.EventHandler(this.Button1_Click);
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+
+		private void Button1_Click(object sender, System.EventArgs e)
+		{
+			Session["ID"] = TextBox1.Text;
+			Session["Pass"] = TextBox2.Text;
+			string strDBConnect = "server=localhost;database=Groupware;User ID=" + (string)Session["ID"] + ";Password=" + (string)Session["Pass"];
+
+			try
+			{
+				using(SqlConnection con = new SqlConnection(strDBConnect))
+				{
+					con.Open();
+					SqlCommand com = new SqlCommand("SELECT UserName FROM tb_User WHERE UserID = @UserID ", con);
+					com.Parameters.Add(new SqlParameter("@UserID", TextBox1.Text));
+					SqlDataReader read = com.ExecuteReader();
+					if(read.Read())
+						Session["Name"] = read.GetString(0);
+					read.Close();
+
+					Label3.Text = "";
+					Response.Redirect("top.aspx");
+				}
+			}
+			catch(Exception ex)
+			{
+				Label3.Text = ex.Message.ToString();
+			}
+		}
+	}
+}
