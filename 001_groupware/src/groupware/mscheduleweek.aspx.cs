@@ -45,5 +45,50 @@ namespace groupware
 
 		}
 		#endregion
+
+		private void mscheduleweek_PreRender(object sender, System.EventArgs e)
+		{
+			using(SqlConnection con = new SqlConnection(strDBConnect))
+			{
+				con.Open();
+
+				SqlCommand com;
+				SqlDataReader read;
+
+				// 明日から7日先までのスケジュール
+				for(int i = 1; i <= 7; i++)
+				{
+					DateTime dtDay = DateTime.Today.AddDays(i);
+					TextView1.Text += dtDay.ToString("MM/dd(ddd)") + "<br>";
+
+					com = new SqlCommand("SELECT * FROM [tb_Schedule1_" + strUserID.Replace("]", "]]") +
+						"] WHERE StartDateTime >= '" + dtDay.ToString("yyyy/MM/dd") +
+						"' AND StartDateTime < '" + dtDay.AddDays(1).ToString("yyyy/MM/dd") +
+						"' ORDER BY StartDateTime", con);
+					read = com.ExecuteReader();
+					while(read.Read())
+					{
+						TextView1.Text += "・" + HttpUtility.HtmlEncode(read.GetString(3))
+							+ HttpUtility.HtmlEncode(read.GetString(4)) + "<br>";
+						if(read.GetString(5) != "")
+							TextView1.Text += HttpUtility.HtmlEncode(read.GetString(5)) + "<br>";
+					}
+					read.Close();
+
+					com = new SqlCommand("SELECT * FROM [tb_Schedule2_" + strUserID.Replace("]", "]]") +
+						"] WHERE Hiniti >= '" + dtDay.ToString("yyyy/MM/dd") +
+						"' AND Hiniti < '" + dtDay.AddDays(1).ToString("yyyy/MM/dd") +
+						"' ", con);
+					read = com.ExecuteReader();
+					while(read.Read())
+					{
+						TextView1.Text += "・" + HttpUtility.HtmlEncode(read.GetString(2)) + "<br>";
+						if(read.GetString(3) != "")
+							TextView1.Text += HttpUtility.HtmlEncode(read.GetString(3)) + "<br>";
+					}
+					read.Close();
+				}
+			}
+		}
 	}
 }
