@@ -15,13 +15,14 @@ namespace Groupware.Tests
 	[CollectionDefinition("servers")]
 	public class ServersCollection : ICollectionFixture<Servers> { }
 
-	// The SQL Server stand-in on a fresh database file, reached by this process's trusted login.
+	// The groupware started as the README starts it, on a fresh database file, with the test users and
+	// data; this process logs in to the SQL Server stand-in with its trusted login.
 	public class Servers : IDisposable
 	{
 		public static readonly string Root = FindRoot();
 		public const string Trusted = "server=localhost;database=Groupware;Trusted_Connection=Yes";
 		readonly string folder = Path.Combine(Path.GetTempPath(), "groupware-tests-" + Guid.NewGuid().ToString("N"));
-		readonly List<Process> processes = new List<Process>();
+		readonly Process host;
 
 		public Servers()
 		{
@@ -29,26 +30,30 @@ namespace Groupware.Tests
 			string users = Path.Combine(folder, "ntlm_users");
 			File.WriteAllText(users, "GROUPWARE:" + Environment.UserName + ":Tests0nly\n");
 			Environment.SetEnvironmentVariable("NTLM_USER_FILE", users);
-			string standIn = Directory.GetFiles(Path.Combine(Root, "stubs/SqlServer/bin"), "SqlServerStandIn.dll", SearchOption.AllDirectories).First();
-			Start("dotnet", standIn + " " + Path.Combine(folder, "groupware.db") + " " + Path.Combine(Root, "001_groupware/sql/schema.sql"), "listening");
-		}
-
-		// Starts a program and waits for the line that says it is ready.
-		protected Process Start(string program, string arguments, string ready)
-		{
-			var process = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = folder });
-			processes.Add(process);
-			string line;
-			while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains(ready)) { }
-			if (line == null)
-				throw new InvalidOperationException(program + " " + arguments + " did not start");
-			return process;
+			host = Process.Start(new ProcessStartInfo("bash", Path.Combine(Root, "001_groupware/host/start") + " " + Path.Combine(folder, "groupware.db")) { UseShellExecute = false, RedirectStandardOutput = true });
+			var ready = new System.Threading.ManualResetEventSlim();
+			host.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("listening")) ready.Set(); };
+			host.BeginOutputReadLine();
+			if (!ready.Wait(60000))
+				throw new InvalidOperationException("the SQL Server stand-in did not start");
+			using (var form = new GroupwareManager.UserSakusei())
+			{
+				form.Show();
+				ManagerTests.Create(form, "yamada", "pass1", "山田太郎");
+				ManagerTests.Create(form, "suzuki", "pass2", "鈴木花子");
+				ManagerTests.Create(form, "satou", "pass3", "佐藤次郎");
+			}
+			Sql(File.ReadAllText(Path.Combine(Root, "tests/data.sql")));
+			for (int i = 0; new Browser().Get("login.aspx") == null; i++)
+				if (i == 120)
+					throw new InvalidOperationException("the web site did not start");
+				else
+					System.Threading.Thread.Sleep(500);
 		}
 
 		public void Dispose()
 		{
-			foreach (var process in processes)
-				process.Kill();
+			Process.Start("kill", host.Id.ToString()).WaitForExit();
 		}
 
 		static string FindRoot()
