@@ -63,11 +63,11 @@ namespace Groupware.Tests
 			Post("TextBox1=" + id, "TextBox2=" + password, "Button1=ログイン");
 		}
 
-		// The text of the element with this id, its tags taken out.
+		// The text of the element with this id, its tags taken out and its white space folded.
 		public string Text(string id)
 		{
 			var m = Regex.Match(Html, "<(\\w+) [^>]*id=\"" + id + "\".*?</\\1>", RegexOptions.Singleline);
-			return m.Success ? WebUtility.HtmlDecode(Regex.Replace(m.Value, "<[^>]*>", " ")) : null;
+			return m.Success ? Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(m.Value, "<[^>]*>", " ")), "\\s+", " ") : null;
 		}
 
 		// The items of a list: its values.

@@ -125,8 +125,8 @@ class Database
 		return all;
 	}
 
-	// T-SQL into SQLite: INSERT INTO, DELETE FROM, TOP n as LIMIT n, GETDATE(), int IDENTITY, and the
-	// column list that leaves out an identity column where INSERT ... VALUES has none.
+	// T-SQL into SQLite: INSERT INTO, DELETE FROM, TOP n as LIMIT n, GETDATE(), int IDENTITY, the column
+	// list that leaves out an identity column where INSERT ... VALUES has none, and ORDER BY's names.
 	string Translate(List<string> t)
 	{
 		var o = new List<string>();
@@ -160,12 +160,24 @@ class Database
 			}
 			else if (u == "DELETE" && next != "FROM")
 				o.Add("DELETE FROM");
+			else if (i > 1 && t[i - 2].ToUpperInvariant() == "ORDER" && Qualifier(t, w) is string table)
+				o.Add(table + "." + w);
 			else
 				o.Add(w.StartsWith("N'") ? w.Substring(1) : w);
 		}
 		if (limits.Pop() is string last)
 			o.Add("LIMIT " + last);
 		return string.Join(" ", o);
+	}
+
+	// SQL Server sorts by a column of the select list named without its table, as in
+	// "SELECT t.UserName ... ORDER BY UserName", where SQLite finds the name ambiguous.
+	static string Qualifier(List<string> t, string column)
+	{
+		for (int i = 2; i < t.Count; i++)
+			if (t[i - 1] == "." && t[i].Equals(column, StringComparison.OrdinalIgnoreCase))
+				return t[i - 2];
+		return null;
 	}
 
 	string InsertColumns(string table)
