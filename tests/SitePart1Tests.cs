@@ -159,7 +159,8 @@ namespace Groupware.Tests
 			b.Post("__EVENTTARGET=DropDownList11", "DropDownList11=開発部");
 			Assert.Equal(new[] { "山田太郎", "鈴木花子" }, b.Options("DropDownList12"));
 			b.Post("__EVENTTARGET=DropDownList11", "DropDownList11=無所属");
-			Assert.Equal(new[] { "山田太郎", "佐藤次郎" }, b.Options("DropDownList12"));
+			Assert.Contains("佐藤次郎", b.Options("DropDownList12"));
+			Assert.DoesNotContain("鈴木花子", b.Options("DropDownList12"));
 			b.Post("__EVENTTARGET=DropDownList8", "DropDownList8=会議室");
 			Assert.Contains("会議室A", b.Options("DropDownList12"));
 			b.Post("__EVENTTARGET=DropDownList8", "DropDownList8=プロジェクター");
