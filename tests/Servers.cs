@@ -31,24 +31,39 @@ namespace Groupware.Tests
 			File.WriteAllText(users, "GROUPWARE:" + Environment.UserName + ":Tests0nly\n");
 			Environment.SetEnvironmentVariable("NTLM_USER_FILE", users);
 			host = Process.Start(new ProcessStartInfo("bash", Path.Combine(Root, "001_groupware/host/start") + " " + Path.Combine(folder, "groupware.db")) { UseShellExecute = false, RedirectStandardOutput = true });
-			var ready = new System.Threading.ManualResetEventSlim();
-			host.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("listening")) ready.Set(); };
-			host.BeginOutputReadLine();
-			if (!ready.Wait(60000))
-				throw new InvalidOperationException("the SQL Server stand-in did not start");
-			using (var form = new GroupwareManager.UserSakusei())
+			try
 			{
-				form.Show();
-				ManagerTests.Create(form, "yamada", "pass1", "山田太郎");
-				ManagerTests.Create(form, "suzuki", "pass2", "鈴木花子");
-				ManagerTests.Create(form, "satou", "pass3", "佐藤次郎");
-			}
-			Sql(File.ReadAllText(Path.Combine(Root, "tests/data.sql")));
-			for (int i = 0; new Browser().Get("login.aspx") == null; i++)
-				if (i == 120)
-					throw new InvalidOperationException("the web site did not start");
-				else
+				var ready = new System.Threading.ManualResetEventSlim();
+				host.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.Contains("listening")) ready.Set(); };
+				host.BeginOutputReadLine();
+				if (!ready.Wait(60000))
+					throw new InvalidOperationException("the SQL Server stand-in did not start");
+				using (var form = new GroupwareManager.UserSakusei())
+				{
+					form.Show();
+					ManagerTests.Create(form, "yamada", "pass1", "山田太郎");
+					ManagerTests.Create(form, "suzuki", "pass2", "鈴木花子");
+					ManagerTests.Create(form, "satou", "pass3", "佐藤次郎");
+				}
+				Sql(File.ReadAllText(Path.Combine(Root, "tests/data.sql")));
+				for (int i = 0; ; i++)
+				{
+					try
+					{
+						if (new Browser().Get("login.aspx") != null)
+							break;
+					}
+					catch (System.Net.Http.HttpRequestException) { }
+					if (i == 120)
+						throw new InvalidOperationException("the web site did not start");
 					System.Threading.Thread.Sleep(500);
+				}
+			}
+			catch
+			{
+				Dispose();
+				throw;
+			}
 		}
 
 		public void Dispose()
