@@ -73,6 +73,22 @@ namespace Groupware.Tests
 		}
 
 		[Fact]
+		public void AddressDeleteFromTheListsLink()
+		{
+			Servers.Sql("INSERT tb_Address VALUES(9, '削除三郎', 'さくじょさぶろう', 'A商事', '', '', '', '', '', '', '', '', '', '', '', '', '')");
+			var b = As("yamada", "pass1");
+			b.Get("address.aspx?gyou=sa");
+			b.Get(Regex.Match(b.Html, "href=\"([^\"]*)\">削除三郎<").Groups[1].Value);
+			Assert.Contains("削除三郎", b.Text("Label1"));
+			Assert.Contains("A商事", b.Text("Label2"));
+			b.Post("Button1=削除");
+			Assert.EndsWith("/address.aspx", b.Url.AbsolutePath);
+			b.Get("address.aspx?gyou=sa");
+			Assert.DoesNotContain("削除三郎", b.Html);
+			Assert.Equal(0, Count("SELECT COUNT(*) FROM tb_Address WHERE ID = 9"));
+		}
+
+		[Fact]
 		public void MonthAddsEachKindOfEntry()
 		{
 			var b = As("yamada", "pass1");
