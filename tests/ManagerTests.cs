@@ -108,6 +108,7 @@ namespace Groupware.Tests
 			Assert.Throws<SqlException>(() => Servers.Sql("SELECT 1", Login("delete1", "pass1")));
 			Assert.Equal(0, Servers.Sql("SELECT COUNT(*) FROM tb_User WHERE UserID = 'delete1'"));
 			Assert.Equal(0, Servers.Sql("SELECT COUNT(*) FROM tb_Group WHERE UserID = 'delete1'"));
+			Assert.Equal(0, Servers.Sql("SELECT COUNT(*) FROM tb_Ikisaki WHERE UserID = 'delete1'"));
 			Assert.Equal(0, Servers.Sql("SELECT COUNT(*) FROM tb_KeizibanThema WHERE UserID = 'delete1'"));
 			Assert.Throws<SqlException>(() => Servers.Sql("SELECT COUNT(*) FROM tb_Schedule1_delete1"));
 		}

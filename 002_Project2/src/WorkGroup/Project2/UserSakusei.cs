@@ -416,6 +416,10 @@ namespace GroupwareManager
 				cmd = new SqlCommand("DELETE tb_Group WHERE UserID = @UserID ", cnn);
 				cmd.Parameters.AddWithValue("@UserID", strDelete);
 				cmd.ExecuteNonQuery();
+				//行き先テーブルを更新
+				cmd = new SqlCommand("DELETE tb_Ikisaki WHERE UserID = @UserID ", cnn);
+				cmd.Parameters.AddWithValue("@UserID", strDelete);
+				cmd.ExecuteNonQuery();
 				string strTableUser = strDelete.Replace("]", "]]");
 				//スケジュールテーブル削除
 				cmd = new SqlCommand("DROP TABLE [tb_Schedule1_"+strTableUser+"]", cnn);
