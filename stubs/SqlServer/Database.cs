@@ -146,7 +146,7 @@ class Database
 			}
 			else if (u == "GETDATE")
 			{
-				o.Add("(strftime('%Y/%m/%d %H:%M:%S', 'now', 'localtime'))");
+				o.Add("(strftime('%Y/%m/%d %H:%M:%f', 'now', 'localtime'))");
 				i += 2;
 			}
 			else if (u == "IDENTITY")
@@ -239,9 +239,10 @@ class Database
 				else if (types[i] == 'd')
 				{
 					var time = DateTime.Parse(Convert.ToString(v, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+					long ticks = (long)Math.Round((time - new DateTime(1900, 1, 1)).TotalMilliseconds * 0.3);
 					o.W.Write((byte)8);
-					o.W.Write((time.Date - new DateTime(1900, 1, 1)).Days);
-					o.W.Write((uint)Math.Round(time.TimeOfDay.TotalMilliseconds * 0.3));
+					o.W.Write((int)(ticks / 25920000));
+					o.W.Write((uint)(ticks % 25920000));
 				}
 				else
 				{
