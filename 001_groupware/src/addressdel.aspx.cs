@@ -20,7 +20,7 @@ namespace groupware
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			strDBConnect = "server=localhost;database=Groupware;User ID=" + (string) Session["ID"] + ";Password=" + (string) Session["Pass"] ;
+			strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = Session["ID"], ["Password"] = Session["Pass"] }.ConnectionString ;
 			if( Request.QueryString["id"] == null )
 				Response.Redirect("address.aspx");
 			strAddressID = Request.QueryString["id"];

@@ -57,7 +57,7 @@ namespace  groupware
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			strDBConnect = "server=localhost;database=Groupware;User ID=" + (String)Session["ID"] + ";Password=" + (String)Session["Pass"];
+			strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = Session["ID"], ["Password"] = Session["Pass"] }.ConnectionString;
 			strUserID = (String)Session["ID"];
 			if(Request.QueryString["user"] != null)
 				strHyouziUserID = Request.QueryString["user"].ToString();

@@ -41,9 +41,7 @@ namespace groupware
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			strDBConnect = "server=localhost;database=Groupware;"
-				+ "User ID=" + Session["ID"] + ";"
-				+ "Password=" + Session["Pass"];
+			strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = Session["ID"], ["Password"] = Session["Pass"] }.ConnectionString;
 			strUserID = (string) Session["ID"];
 
 			strYear = DateTime.Today.ToString("yyyy");

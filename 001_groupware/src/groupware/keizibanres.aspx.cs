@@ -25,7 +25,7 @@ namespace groupware
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			strDBConnect = "server=localhost;database=Groupware;User ID=" + (string)Session["ID"] + ";Password=" + (string)Session["Pass"];
+			strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = Session["ID"], ["Password"] = Session["Pass"] }.ConnectionString;
 			strUserID = (string)Session["ID"];
 			strUserName = (string)Session["Name"];
 

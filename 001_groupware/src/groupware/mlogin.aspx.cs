@@ -25,7 +25,7 @@ namespace groupware
 			{
 				Session["ID"] = Request.QueryString["1"].ToString();
 				Session["Pass"] = Request.QueryString["2"].ToString();
-				string strDBConnect = "server=localhost;database=Groupware;User ID=" + (string)Session["ID"] + ";Password=" + (string)Session["Pass"];
+				string strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = Session["ID"], ["Password"] = Session["Pass"] }.ConnectionString;
 
 				try
 				{
@@ -76,7 +76,7 @@ namespace groupware
 		{
 			Session["ID"] = TextBox1.Text;
 			Session["Pass"] = TextBox2.Text;
-			string strDBConnect = "server=localhost;database=Groupware;User ID=" + (string)Session["ID"] + ";Password=" + (string)Session["Pass"];
+			string strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = Session["ID"], ["Password"] = Session["Pass"] }.ConnectionString;
 
 			try
 			{

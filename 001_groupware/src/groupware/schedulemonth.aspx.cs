@@ -53,17 +53,7 @@ namespace groupware
 		private void Page_Load(object sender, System.EventArgs e)
 			{
 			// 設定をセットする
-			strDBConnect = "server="
-				+ "localhost"
-				+ ";"
-				+ "database="
-				+ "Groupware"
-				+ ";"
-				+ "User ID="
-				+ (String)Session["ID"]
-				+ ";"
-				+ "Password="
-				+ (String)Session["Pass"];
+			strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = Session["ID"], ["Password"] = Session["Pass"] }.ConnectionString;
 			strUserID = (String)Session["ID"];
 			strYear = System.DateTime.Today.ToString("yyyy");
 			strMonth = System.DateTime.Today.ToString("MM");

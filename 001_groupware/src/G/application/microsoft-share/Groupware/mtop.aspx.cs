@@ -23,7 +23,7 @@ namespace groupware
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			this.strDBConnect = "server=localhost;database=Groupware;User ID=" + (string)this.Session["ID"] + ";Password=" + (string)this.Session["Pass"];
+			this.strDBConnect = new SqlConnectionStringBuilder("server=localhost;database=Groupware") { ["User ID"] = this.Session["ID"], ["Password"] = this.Session["Pass"] }.ConnectionString;
 			this.strUserID = (String)this.Session["ID"];
 			this.strUserName = (String)this.Session["Name"];
 		}
