@@ -93,7 +93,7 @@ namespace Groupware.Tests
 		{
 			var b = As("yamada", "pass1");
 			b.Get("schedulemonth.aspx?year=2027&month=02");
-			Add(b, "2027/02/10", "09:00", "10:30", "単", "会議");
+			Add(b, "2027/02/10", "09:00", "10:30", "単", "会議", "TextBox2=資料 \"A案\" 持参");
 			Add(b, "2027/02/11", "--", "--", "秘", "面談");
 			Add(b, "2027/02/10", "--", "--", "水", "定例");
 			Add(b, "2027/02/10", "08:00", "--", "月-金", "朝礼");
@@ -109,6 +109,7 @@ namespace Groupware.Tests
 			Assert.Equal(0, Count("SELECT COUNT(*) FROM tb_Schedule2_yamada WHERE Daimei = '重なり'"));
 			string month = b.Text("Table2");
 			Assert.Contains("09:00-10:30会議", month);
+			Assert.Contains("alt=\"資料 &quot;A案&quot; 持参\"", b.Html);
 			Assert.Contains("面談(秘)", month);
 			Assert.Contains("出張", month);
 			Assert.Equal(4, Regex.Matches(month, "定例").Count);
@@ -141,9 +142,10 @@ namespace Groupware.Tests
 			var b = As("yamada", "pass1");
 			b.Get("schedulemember.aspx?user=suzuki&year=2027&month=05");
 			Assert.Contains("鈴木花子", b.Text("Label1"));
-			Add(b, "2027/05/06", "10:00", "11:00", "単", "代理登録");
+			Add(b, "2027/05/06", "10:00", "11:00", "単", "代理登録", "TextBox2=資料 \"A案\"");
 			Assert.Equal(1, Count("SELECT COUNT(*) FROM tb_Schedule1_suzuki WHERE Daimei = '代理登録'"));
 			Assert.Contains("10:00-11:00代理登録", b.Text("Table2"));
+			Assert.Contains("alt=\"資料 &quot;A案&quot;\"", b.Html);
 			b.Get(Link(b, "del=schedule1"));
 			Assert.Equal(0, Count("SELECT COUNT(*) FROM tb_Schedule1_suzuki WHERE Daimei = '代理登録'"));
 
@@ -164,11 +166,12 @@ namespace Groupware.Tests
 			Assert.Equal(new[] { "山田太郎", "鈴木花子" }, b.Options("DropDownList12"));
 
 			DateTime day = DateTime.Today.AddDays(1);
-			Add(b, day.ToString("yyyy/MM/dd"), "15:00", "16:00", "単", "打合せ", "DropDownList12=鈴木花子");
+			Add(b, day.ToString("yyyy/MM/dd"), "15:00", "16:00", "単", "打合せ", "DropDownList12=鈴木花子", "TextBox2=資料 \"A案\"");
 			Add(b, day.ToString("yyyy/MM/dd"), "--", "--", "2", "研修", "DropDownList12=鈴木花子");
 			Assert.Equal(1, Count("SELECT COUNT(*) FROM tb_Schedule1_suzuki WHERE Daimei = '打合せ' AND Zikan = '15:00-16:00'"));
 			Assert.Equal(2, Count("SELECT COUNT(*) FROM tb_Schedule2_suzuki WHERE Daimei = '研修'"));
 			Assert.Contains("15:00-16:00打合せ", b.Text("Table2"));
+			Assert.Contains("alt=\"資料 &quot;A案&quot;\"", b.Html);
 			b.Get(Link(b, "del=schedule1&user=suzuki"));
 			Assert.Equal(0, Count("SELECT COUNT(*) FROM tb_Schedule1_suzuki WHERE Daimei = '打合せ'"));
 

@@ -581,7 +581,7 @@ namespace  groupware
 					// 詳細情報あるならアイコン表示とツールチップにテキストセットする
 					String strHikoInfo = "";
 					if(dr.GetString(5) != "")
-						strHikoInfo = "<img src=\"moreinfo.gif\" alt=\"" + dr.GetString(5) + "\">";
+						strHikoInfo = "<img src=\"moreinfo.gif\" alt=\"" + HttpUtility.HtmlEncode(dr.GetString(5)) + "\">";
 
 					// スケジュールを適切なセルに挿入していく
 					for(int j = 0; j < ts.Days; j++)
@@ -594,7 +594,7 @@ namespace  groupware
 							if(dr.GetString(6) == "1")
 								Table2.Rows[i].Cells[k].Text += "非公開";
 							else
-								Table2.Rows[i].Cells[k].Text += dr.GetString(4) + strHikoInfo;
+								Table2.Rows[i].Cells[k].Text += HttpUtility.HtmlEncode(dr.GetString(4)) + strHikoInfo;
 							Table2.Rows[i].Cells[k].Text += "<br>";
 						}
 					}
@@ -613,7 +613,7 @@ namespace  groupware
 
 					String strHikoInfo = "";
 					if(dr.GetString(3) != "")
-						strHikoInfo = "<img src=\"moreinfo.gif\" alt=\"" + dr.GetString(3) + "\">";
+						strHikoInfo = "<img src=\"moreinfo.gif\" alt=\"" + HttpUtility.HtmlEncode(dr.GetString(3)) + "\">";
 
 					for(int j = 0; j < ts.Days; j++)
 					{
@@ -625,7 +625,7 @@ namespace  groupware
 							{
 								Table2.Rows[i].Cells[k].RowSpan = 1;
 								TableCell tcAdd = new TableCell();
-								tcAdd.Text = strDel + dr.GetString(2) + strHikoInfo + "<br>";
+								tcAdd.Text = strDel + HttpUtility.HtmlEncode(dr.GetString(2)) + strHikoInfo + "<br>";
 								tcAdd.ColumnSpan = 1;
 								Table2.Rows[i + 1].Cells.Add(tcAdd);
 							}

@@ -149,7 +149,7 @@ namespace groupware
 					tr.Cells.Add(tc);
 
 					tc = new TableCell();
-					tc.Text = myReader3.GetString(3);
+					tc.Text = HttpUtility.HtmlEncode(myReader3.GetString(3));
 					tc.Width = 360;
 					tr.Cells.Add(tc);
 

@@ -80,7 +80,7 @@ namespace groupware
 					TableRow tr = new TableRow();
 					
 					TableCell tc = new TableCell();
-					tc.Text = "<a href=\"kairanbansyousai.aspx?id=" + myReader1.GetInt32(0).ToString() + "\">" + myReader1.GetString(6) + "</a>";
+					tc.Text = "<a href=\"kairanbansyousai.aspx?id=" + myReader1.GetInt32(0).ToString() + "\">" + HttpUtility.HtmlEncode(myReader1.GetString(6)) + "</a>";
 					tr.Cells.Add(tc);
 
 					tc = new TableCell();
@@ -116,7 +116,7 @@ namespace groupware
 					TableRow tr = new TableRow();
 					
 					TableCell tc = new TableCell();
-					tc.Text = "<a href=\"kairanbanedit.aspx?id=" + myReader2.GetInt32(0).ToString() + "\">" + myReader2.GetString(3) + "</a>";
+					tc.Text = "<a href=\"kairanbanedit.aspx?id=" + myReader2.GetInt32(0).ToString() + "\">" + HttpUtility.HtmlEncode(myReader2.GetString(3)) + "</a>";
 					tr.Cells.Add(tc);
 
 					tc = new TableCell();
@@ -169,7 +169,7 @@ namespace groupware
 				mySqlCommand.Parameters.AddWithValue("@UserID", strUserID);
 				mySqlCommand.Parameters.AddWithValue("@UserName", strUserName == null ? "" : strUserName);
 				mySqlCommand.Parameters.AddWithValue("@Daimei", TextBox1.Text);
-				mySqlCommand.Parameters.AddWithValue("@Naiyou", TextBox2.Text.Replace("\n", "<br>"));
+				mySqlCommand.Parameters.AddWithValue("@Naiyou", HttpUtility.HtmlEncode(TextBox2.Text).Replace("\n", "<br>"));
 				mySqlCommand.ExecuteNonQuery();
 			}
 		}

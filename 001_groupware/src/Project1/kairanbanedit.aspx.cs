@@ -90,7 +90,7 @@ namespace groupware
 				SqlDataReader myReader = mySqlCommand.ExecuteReader();
 				if (myReader.Read())
 				{
-					Table2.Rows[0].Cells[0].Text = myReader.GetString(3);
+					Table2.Rows[0].Cells[0].Text = HttpUtility.HtmlEncode(myReader.GetString(3));
 					Table2.Rows[0].Cells[1].Text = myReader.GetString(2);
 					Table2.Rows[1].Cells[0].Text = myReader.GetDateTime(5).ToString("yyyy/MM/dd HH:mm");
 					Table2.Rows[2].Cells[0].Text = myReader.GetString(4);
@@ -117,7 +117,7 @@ namespace groupware
 					tr.Cells.Add(tc);
 
 					tc = new TableCell();
-					tc.Text = myReader.GetString(4);
+					tc.Text = HttpUtility.HtmlEncode(myReader.GetString(4));
 					tr.Cells.Add(tc);
 
 					Table3.Rows.Add(tr);

@@ -68,7 +68,7 @@ namespace groupware
 				SqlDataReader read = com.ExecuteReader();
 				if(read.Read())
 				{
-					Table2.Rows[0].Cells[0].Text = read.GetString(3);
+					Table2.Rows[0].Cells[0].Text = HttpUtility.HtmlEncode(read.GetString(3));
 					Table2.Rows[0].Cells[1].Text = read.GetString(2);
 					Table2.Rows[1].Cells[0].Text = read.GetDateTime(5).ToString("yyyy/MM/dd HH:mm");
 					Table2.Rows[2].Cells[0].Text = read.GetString(4);
@@ -97,7 +97,7 @@ namespace groupware
 					r.Cells.Add(c);
 
 					c = new TableCell();
-					c.Text = read.GetString(4);
+					c.Text = HttpUtility.HtmlEncode(read.GetString(4));
 					r.Cells.Add(c);
 
 					Table3.Rows.Add(r);

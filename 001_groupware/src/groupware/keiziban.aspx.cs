@@ -81,7 +81,7 @@ namespace groupware
 					if(Table2.Rows.Count % 2 == 0) r.BackColor = Color.WhiteSmoke;
 
 					c = new TableCell();
-					c.Text = "<a href=\"keizibanres.aspx?id=" + read.GetInt32(0).ToString() + "\">" + read.GetString(3) + "</a>";
+					c.Text = "<a href=\"keizibanres.aspx?id=" + read.GetInt32(0).ToString() + "\">" + HttpUtility.HtmlEncode(read.GetString(3)) + "</a>";
 					r.Cells.Add(c);
 
 					c = new TableCell();

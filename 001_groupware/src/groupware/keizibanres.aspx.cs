@@ -69,7 +69,7 @@ namespace groupware
 				SqlDataReader read = com.ExecuteReader();
 				if(read.Read())
 				{
-					Table2.Rows[0].Cells[0].Text = read.GetString(3);
+					Table2.Rows[0].Cells[0].Text = HttpUtility.HtmlEncode(read.GetString(3));
 					if(strUserID == read.GetString(1))
 						Button2.Visible = true;
 				}
@@ -129,7 +129,7 @@ namespace groupware
 				com.Parameters.Add(new SqlParameter("@ID", strThemaID));
 				com.Parameters.Add(new SqlParameter("@UserID", strUserID == null ? "" : strUserID));
 				com.Parameters.Add(new SqlParameter("@UserName", strUserName == null ? "" : strUserName));
-				com.Parameters.Add(new SqlParameter("@Naiyou", TextBox1.Text.Replace("\n","<br>")));
+				com.Parameters.Add(new SqlParameter("@Naiyou", HttpUtility.HtmlEncode(TextBox1.Text).Replace("\n","<br>")));
 				com.ExecuteNonQuery();
 			}
 		}

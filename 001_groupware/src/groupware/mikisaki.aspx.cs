@@ -61,7 +61,7 @@ namespace groupware
 				SqlDataReader read = com.ExecuteReader();
 				while(read.Read())
 				{
-					TextView1.Text = TextView1.Text + read.GetString(0) + "<br>";
+					TextView1.Text = TextView1.Text + HttpUtility.HtmlEncode(read.GetString(0)) + "<br>";
 				}
 				read.Close();
 			}

@@ -604,7 +604,7 @@ namespace groupware
 					//別ウィンドウ用ボタン
 					string info = "";
 					if(!dr1.GetString(5).Equals(""))
-						info = "<img src=\"moreinfo.gif\" alt=\""+dr1.GetString(5)+"\">";
+						info = "<img src=\"moreinfo.gif\" alt=\""+HttpUtility.HtmlEncode(dr1.GetString(5))+"\">";
 
 					for(int i=0;i<calenderdays.Days;i++)
 						{
@@ -613,7 +613,7 @@ namespace groupware
 							{
 							int rowid = (int)(i/7)*2+1;
 							int cellid = i%7;
-							Table2.Rows[rowid].Cells[cellid].Text += del + dr1.GetString(3) + dr1.GetString(4);
+							Table2.Rows[rowid].Cells[cellid].Text += del + dr1.GetString(3) + HttpUtility.HtmlEncode(dr1.GetString(4));
 							if(dr1.GetString(6)=="1")
 								Table2.Rows[rowid].Cells[cellid].Text += "(秘)";
 							Table2.Rows[rowid].Cells[cellid].Text += info + "<br>";
@@ -637,7 +637,7 @@ namespace groupware
 					//別ウィンドウ用ボタン
 					string info = "";
 					if(!dr1.GetString(3).Equals(""))
-						info = "<img src=\"moreinfo.gif\" alt=\""+dr1.GetString(3)+"\">";
+						info = "<img src=\"moreinfo.gif\" alt=\""+HttpUtility.HtmlEncode(dr1.GetString(3))+"\">";
 
 					for(int i=0;i<calenderdays.Days;i++)
 						{
@@ -650,7 +650,7 @@ namespace groupware
 								{
 								Table2.Rows[rowid].Cells[cellid].RowSpan = 1;
 								TableCell tcell = new TableCell();
-								tcell.Text = del + dr1.GetString(2) + info + "<br>";
+								tcell.Text = del + HttpUtility.HtmlEncode(dr1.GetString(2)) + info + "<br>";
 								tcell.ColumnSpan = 1;
 								Table2.Rows[rowid+1].Cells.Add(tcell);
 								}

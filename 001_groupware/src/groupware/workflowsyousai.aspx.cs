@@ -67,7 +67,7 @@ namespace groupware
 				SqlDataReader myreader = mycommand.ExecuteReader();
 				if (myreader.Read())
 				{
-					Table2.Rows[0].Cells[0].Text = myreader.GetString(3);
+					Table2.Rows[0].Cells[0].Text = HttpUtility.HtmlEncode(myreader.GetString(3));
 					Table2.Rows[0].Cells[1].Text = myreader.GetString(2);
 					Table2.Rows[1].Cells[0].Text = myreader.GetDateTime(5).ToString("yyyy/MM/dd HH:mm");
 					Table2.Rows[2].Cells[0].Text = myreader.GetString(4);
@@ -91,7 +91,7 @@ namespace groupware
 					tc.HorizontalAlign = HorizontalAlign.Center;
 					th.Cells.Add(tc);
 					tc = new TableCell();
-					tc.Text = myreader.GetString(4);
+					tc.Text = HttpUtility.HtmlEncode(myreader.GetString(4));
 					th.Cells.Add(tc);
 					Table3.Rows.Add(th);
 				}

@@ -191,7 +191,7 @@ namespace groupware
 				cmd.Parameters.AddWithValue("@UserID", strUserID ?? "");
 				cmd.Parameters.AddWithValue("@UserName", strUserName ?? "");
 				cmd.Parameters.AddWithValue("@Daimei", TextBox1.Text);
-				cmd.Parameters.AddWithValue("@Naiyou", TextBox2.Text.Replace("\n","<br>"));
+				cmd.Parameters.AddWithValue("@Naiyou", HttpUtility.HtmlEncode(TextBox2.Text).Replace("\n","<br>"));
 				cmd.ExecuteNonQuery();
 			}
 		}

@@ -621,7 +621,7 @@ namespace groupware
 							+ "&setubigroup=" + strSetubiGroupID + "&setubi=" + strSetubiID + "\" style=\"color:SkyBlue;text-decoration:none;\"><font size=1>●</font></a>";
 
 						string strBikou="";
-						if(objReader.GetString(5)!="")strBikou="<img src=\"moreinfo.gif\" alt=\""+objReader.GetString(5)+"\">";
+						if(objReader.GetString(5)!="")strBikou="<img src=\"moreinfo.gif\" alt=\""+HttpUtility.HtmlEncode(objReader.GetString(5))+"\">";
 
 						for(int i=0; i<14; i++)
 						{
@@ -630,7 +630,7 @@ namespace groupware
 								Table2.Rows[(k*2)+1].Cells[i+1].Text += strHyoujiLink + objReader.GetString(3);
 							
 								if(objReader.GetString(6)=="1" && k!=0)Table2.Rows[(k*2)+1].Cells[i+1].Text += "非公開";
-								else Table2.Rows[(k*2)+1].Cells[i+1].Text += objReader.GetString(4) + strBikou;
+								else Table2.Rows[(k*2)+1].Cells[i+1].Text += HttpUtility.HtmlEncode(objReader.GetString(4)) + strBikou;
 							
 								Table2.Rows[(k*2)+1].Cells[i+1].Text +="<br>";
 							}
@@ -647,7 +647,7 @@ namespace groupware
 						string strHyoujiLink2="<a href=\"schedulegroup.aspx?del=schedule2&user=" + alGroupMemberID[k] + "&key=" + objReader.GetDateTime(1).ToString("yyyy/MM/dd") + "&henni=" + intHenni + "&group=" + strGroupID
 							+ "&setubigroup=" + strSetubiGroupID + "&setubi=" + strSetubiID + "\" style=\"color:SkyBlue;text-decoration:none;\"><font size=1>●</font></a>";
 						string strBikou2="";
-						if(objReader.GetString(3)!="")strBikou2="<img src=\"moreinfo.gif\" alt=\""+objReader.GetString(3)+"\">";
+						if(objReader.GetString(3)!="")strBikou2="<img src=\"moreinfo.gif\" alt=\""+HttpUtility.HtmlEncode(objReader.GetString(3))+"\">";
 						
 						for(int i=0; i<14; i++)
 						{
@@ -658,7 +658,7 @@ namespace groupware
 									//始まりの日 or 週のはじめの場合
 									Table2.Rows[(k*2)+1].Cells[i+1].RowSpan = 1;
 									TableCell objCell2 = new TableCell();
-									objCell2.Text = strHyoujiLink2 + objReader.GetString(2) + strBikou2 + "<br>";
+									objCell2.Text = strHyoujiLink2 + HttpUtility.HtmlEncode(objReader.GetString(2)) + strBikou2 + "<br>";
 									objCell2.ColumnSpan = 1;
 									Table2.Rows[(k*2)+2].Cells.Add(objCell2);
 								}
