@@ -55,9 +55,10 @@ namespace groupware
 
 				if (Request.QueryString["userid"] != null)
 				{
-					SqlCommand mySqlCommand1 = new SqlCommand("DELETE tb_Kairanban2 WHERE ID = @ID AND UserID = @UserID ", mySqlConnection);
+					SqlCommand mySqlCommand1 = new SqlCommand("DELETE tb_Kairanban2 WHERE ID = @ID AND UserID = @UserID AND ID IN (SELECT ID FROM tb_Kairanban1 WHERE UserID = @Owner) ", mySqlConnection);
 					mySqlCommand1.Parameters.AddWithValue("@ID", strKairanbanID);
 					mySqlCommand1.Parameters.AddWithValue("@UserID", Request.QueryString["userid"]);
+					mySqlCommand1.Parameters.AddWithValue("@Owner", strUserID);
 					mySqlCommand1.ExecuteNonQuery();
 
 					Response.Redirect("kairanbanedit.aspx?id=" + strKairanbanID);
@@ -212,12 +213,14 @@ namespace groupware
 			using (SqlConnection mySqlConnection = new SqlConnection(strDBConnect))
 			{
 				mySqlConnection.Open();
-				SqlCommand mySqlCommand = new SqlCommand("DELETE tb_Kairanban2 WHERE ID = @ID ", mySqlConnection);
+				SqlCommand mySqlCommand = new SqlCommand("DELETE tb_Kairanban2 WHERE ID IN (SELECT ID FROM tb_Kairanban1 WHERE ID = @ID AND UserID = @UserID) ", mySqlConnection);
 				mySqlCommand.Parameters.AddWithValue("@ID", strKairanbanID);
+				mySqlCommand.Parameters.AddWithValue("@UserID", strUserID);
 				mySqlCommand.ExecuteNonQuery();
 
-				mySqlCommand = new SqlCommand("DELETE tb_Kairanban1 WHERE ID = @ID ", mySqlConnection);
+				mySqlCommand = new SqlCommand("DELETE tb_Kairanban1 WHERE ID = @ID AND UserID = @UserID ", mySqlConnection);
 				mySqlCommand.Parameters.AddWithValue("@ID", strKairanbanID);
+				mySqlCommand.Parameters.AddWithValue("@UserID", strUserID);
 				mySqlCommand.ExecuteNonQuery();
 			}
 

@@ -140,11 +140,13 @@ namespace groupware
 			{
 				con.Open();
 
-				SqlCommand com = new SqlCommand("DELETE tb_KeizibanRes WHERE ID = @ID ", con);
+				SqlCommand com = new SqlCommand("DELETE tb_KeizibanRes WHERE ID IN (SELECT ID FROM tb_KeizibanThema WHERE ID = @ID AND UserID = @UserID) ", con);
 				com.Parameters.Add(new SqlParameter("@ID", strThemaID));
+				com.Parameters.Add(new SqlParameter("@UserID", strUserID));
 				com.ExecuteNonQuery();
-				com = new SqlCommand("DELETE tb_KeizibanThema WHERE ID = @ID ", con);
+				com = new SqlCommand("DELETE tb_KeizibanThema WHERE ID = @ID AND UserID = @UserID ", con);
 				com.Parameters.Add(new SqlParameter("@ID", strThemaID));
+				com.Parameters.Add(new SqlParameter("@UserID", strUserID));
 				com.ExecuteNonQuery();
 			}
 			Response.Redirect("keiziban.aspx");

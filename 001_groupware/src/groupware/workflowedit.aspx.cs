@@ -75,9 +75,10 @@ namespace groupware
 				{
 					int intSyounin = 0;
 					string strNext = "";
-					mycommand = new SqlCommand("SELECT Syounin FROM tb_Workflow2 WHERE ID = @ID AND UserID = @UserID ", myconnection);
+					mycommand = new SqlCommand("SELECT Syounin FROM tb_Workflow2 WHERE ID = @ID AND UserID = @UserID AND ID IN (SELECT ID FROM tb_Workflow1 WHERE UserID = @Owner) ", myconnection);
 					mycommand.Parameters.AddWithValue("@ID", strSinseisyoID);
 					mycommand.Parameters.AddWithValue("@UserID", Request.QueryString["userid"]);
+					mycommand.Parameters.AddWithValue("@Owner", strUserID ?? "");
 					myreader = mycommand.ExecuteReader();
 					if (myreader.Read()) intSyounin = myreader.GetInt32(0);
 					myreader.Close();
@@ -88,9 +89,10 @@ namespace groupware
 						case 3:
 							break;
 						default:
-							mycommand = new SqlCommand("DELETE tb_Workflow2 WHERE ID = @ID AND UserID = @UserID ", myconnection);
+							mycommand = new SqlCommand("DELETE tb_Workflow2 WHERE ID = @ID AND UserID = @UserID AND ID IN (SELECT ID FROM tb_Workflow1 WHERE UserID = @Owner) ", myconnection);
 							mycommand.Parameters.AddWithValue("@ID", strSinseisyoID);
 							mycommand.Parameters.AddWithValue("@UserID", Request.QueryString["userid"]);
+							mycommand.Parameters.AddWithValue("@Owner", strUserID ?? "");
 							mycommand.ExecuteNonQuery();
 							if (intSyounin == 1)
 							{
@@ -207,11 +209,13 @@ namespace groupware
 			using(SqlConnection myconnection = new SqlConnection(strDBConnect))
 			{
 				myconnection.Open();
-				SqlCommand mycommand = new SqlCommand("DELETE tb_Workflow2 WHERE ID = @ID ", myconnection);
+				SqlCommand mycommand = new SqlCommand("DELETE tb_Workflow2 WHERE ID IN (SELECT ID FROM tb_Workflow1 WHERE ID = @ID AND UserID = @UserID) ", myconnection);
 				mycommand.Parameters.AddWithValue("@ID", strSinseisyoID);
+				mycommand.Parameters.AddWithValue("@UserID", strUserID ?? "");
 				mycommand.ExecuteNonQuery();
-				mycommand = new SqlCommand("DELETE tb_Workflow1 WHERE ID = @ID ", myconnection);
+				mycommand = new SqlCommand("DELETE tb_Workflow1 WHERE ID = @ID AND UserID = @UserID ", myconnection);
 				mycommand.Parameters.AddWithValue("@ID", strSinseisyoID);
+				mycommand.Parameters.AddWithValue("@UserID", strUserID ?? "");
 				mycommand.ExecuteNonQuery();
 			}		
 			Response.Redirect("workflow.aspx");
