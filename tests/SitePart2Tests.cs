@@ -146,17 +146,21 @@ namespace Groupware.Tests
 		public void WorkflowIsApprovedOrRejectedInTurn()
 		{
 			var applicant = As("yamada", "pass1");
-			int id = Apply(applicant, "出張申請", "鈴木花子", "佐藤次郎");
+			int id = Apply(applicant, "出張申請", "鈴木花子", "佐藤次郎", "山田太郎");
 			var first = As("suzuki", "pass2");
 			first.Get("workflow.aspx");
 			Assert.Contains("出張申請", first.Text("Table3"));
 			first.Get("workflowsyousai.aspx?id=" + id);
 			first.Post("TextBox1=了解", "Button1=承認");
-			Assert.Equal(new[] { "2", "1" }, new[] { State(id, "suzuki"), State(id, "satou") });
+			Assert.Equal(new[] { "2", "1", "0" }, new[] { State(id, "suzuki"), State(id, "satou"), State(id, "yamada") });
 			first.Get("workflow.aspx?old=1");
 			Assert.Contains("出張申請 承認", first.Text("Table3"));
+			// approving again from the judged list passes nothing on
+			first.Get("workflowsyousai.aspx?id=" + id);
+			first.Post("TextBox1=了解", "Button1=承認");
+			Assert.Equal(new[] { "2", "1", "0" }, new[] { State(id, "suzuki"), State(id, "satou"), State(id, "yamada") });
 			applicant.Get("workflow.aspx");
-			Assert.Contains("1/2", applicant.Text("Table4"));
+			Assert.Contains("1/3", applicant.Text("Table4"));
 
 			var second = As("satou", "pass3");
 			second.Get("workflowsyousai.aspx?id=" + id);

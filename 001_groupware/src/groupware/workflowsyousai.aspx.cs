@@ -107,11 +107,11 @@ namespace groupware
 				SqlCommand mycommand;
 				SqlDataReader myreader;
 
-				mycommand = new SqlCommand("UPDATE tb_Workflow2 SET Syounin = '2', Bikou = @Bikou WHERE ID = @ID AND UserID = @UserID ", myconnection);
+				mycommand = new SqlCommand("UPDATE tb_Workflow2 SET Syounin = '2', Bikou = @Bikou WHERE ID = @ID AND UserID = @UserID AND Syounin = '1' ", myconnection);
 				mycommand.Parameters.AddWithValue("@Bikou", TextBox1.Text);
 				mycommand.Parameters.AddWithValue("@ID", strSinseisyoID);
 				mycommand.Parameters.AddWithValue("@UserID", strUserID ?? "");
-				mycommand.ExecuteNonQuery();
+				if (mycommand.ExecuteNonQuery() == 0) return;
 
 				string strNext = "";
 				mycommand = new SqlCommand("SELECT UserID FROM tb_Workflow2 WHERE ID = @ID AND Syounin = '0' ORDER BY Junban ", myconnection);
@@ -138,11 +138,11 @@ namespace groupware
 				SqlCommand mycommand;
 				SqlDataReader myreader;
 				
-				mycommand = new SqlCommand("UPDATE tb_Workflow2 SET Syounin = '3', Bikou = @Bikou WHERE ID = @ID AND UserID = @UserID ", myconnection);
+				mycommand = new SqlCommand("UPDATE tb_Workflow2 SET Syounin = '3', Bikou = @Bikou WHERE ID = @ID AND UserID = @UserID AND Syounin = '1' ", myconnection);
 				mycommand.Parameters.AddWithValue("@Bikou", TextBox1.Text);
 				mycommand.Parameters.AddWithValue("@ID", strSinseisyoID);
 				mycommand.Parameters.AddWithValue("@UserID", strUserID ?? "");
-				mycommand.ExecuteNonQuery();
+				if (mycommand.ExecuteNonQuery() == 0) return;
 
 				string strNext = "";
 				mycommand = new SqlCommand("SELECT UserID FROM tb_Workflow2 WHERE ID = @ID AND Syounin = '0' ORDER BY Junban ", myconnection);
