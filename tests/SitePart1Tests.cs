@@ -96,15 +96,16 @@ namespace Groupware.Tests
 			Add(b, "2027/02/10", "09:00", "10:30", "単", "会議", "TextBox2=資料 \"A案\" 持参");
 			Add(b, "2027/02/11", "--", "--", "秘", "面談");
 			Add(b, "2027/02/10", "--", "--", "水", "定例");
-			Add(b, "2027/02/10", "08:00", "--", "月-金", "朝礼");
+			Add(b, "2027/02/10", "08:00", "08:30", "月-金", "朝礼");
 			Add(b, "2027/02/10", "--", "--", "毎日", "日報");
 			Add(b, "2027/02/15", "--", "--", "3", "出張");
 			Add(b, "2027/02/16", "--", "--", "2", "重なり");
 			Assert.Equal("09:00-10:30", Servers.Sql("SELECT Zikan FROM tb_Schedule1_yamada WHERE Daimei = '会議' AND StartDateTime = '2027/02/10 09:00:00'"));
 			Assert.Equal("1", Servers.Sql("SELECT Hikoukai FROM tb_Schedule1_yamada WHERE Daimei = '面談' AND StartDateTime = '2027/02/11'"));
-			Assert.Equal(4, Count("SELECT COUNT(*) FROM tb_Schedule1_yamada WHERE Daimei = '定例'"));
-			Assert.Equal(20, Count("SELECT COUNT(*) FROM tb_Schedule1_yamada WHERE Daimei = '朝礼' AND Zikan = '08:00'"));
-			Assert.Equal(28, Count("SELECT COUNT(*) FROM tb_Schedule1_yamada WHERE Daimei = '日報'"));
+			// each repeated entry ends on its own day, at the end time chosen
+			Assert.Equal(4, Count("SELECT COUNT(*) FROM tb_Schedule1_yamada WHERE Daimei = '定例' AND EndDateTime = StartDateTime"));
+			Assert.Equal(20, Count("SELECT COUNT(*) FROM tb_Schedule1_yamada WHERE Daimei = '朝礼' AND Zikan = '08:00-08:30' AND EndDateTime = REPLACE(StartDateTime, '08:00', '08:30')"));
+			Assert.Equal(28, Count("SELECT COUNT(*) FROM tb_Schedule1_yamada WHERE Daimei = '日報' AND EndDateTime = StartDateTime"));
 			Assert.Equal(3, Count("SELECT COUNT(*) FROM tb_Schedule2_yamada WHERE Daimei = '出張' AND StartDate = '2027/02/15'"));
 			Assert.Equal(0, Count("SELECT COUNT(*) FROM tb_Schedule2_yamada WHERE Daimei = '重なり'"));
 			string month = b.Text("Table2");
@@ -148,6 +149,10 @@ namespace Groupware.Tests
 			Assert.Contains("alt=\"資料 &quot;A案&quot;\"", b.Html);
 			b.Get(Link(b, "del=schedule1"));
 			Assert.Equal(0, Count("SELECT COUNT(*) FROM tb_Schedule1_suzuki WHERE Daimei = '代理登録'"));
+			Add(b, "2027/05/06", "10:00", "11:00", "月", "週例");
+			Add(b, "2027/05/06", "10:00", "11:00", "毎日", "日例");
+			Assert.Equal(5, Count("SELECT COUNT(*) FROM tb_Schedule1_suzuki WHERE Daimei = '週例' AND EndDateTime = REPLACE(StartDateTime, '10:00', '11:00')"));
+			Assert.Equal(31, Count("SELECT COUNT(*) FROM tb_Schedule1_suzuki WHERE Daimei = '日例' AND EndDateTime = REPLACE(StartDateTime, '10:00', '11:00')"));
 
 			b.Get("schedulemember.aspx?user=setubi1&year=2027&month=05");
 			Assert.Contains("会議室A", b.Text("Label1"));

@@ -780,6 +780,7 @@ namespace  groupware
 						dtQueryDate = dtQueryDate.AddDays((6 - (int)dtQueryDate.DayOfWeek + 7) % 7);
 					if(strKurikaesi.Equals("日"))
 						dtQueryDate = dtQueryDate.AddDays((0 - (int)dtQueryDate.DayOfWeek + 7) % 7);
+					dtQueryDateEND = dtQueryDateEND.AddDays((dtQueryDate - dtQueryDateBF).Days);
 
 					strStartDateTime = dtQueryDate.ToString("yyyy/MM/dd HH:mm:ss");
 					strEndDateTime = dtQueryDateEND.ToString("yyyy/MM/dd HH:mm:ss");
@@ -789,7 +790,7 @@ namespace  groupware
 						strSQL = strSQL + "INSERT " + QuoteName("tb_Schedule1_" + strHyouziUserID) + " VALUES('" + strStartDateTime + "','" + strEndDateTime + "','" 
 							+ strKensaku + "','" + strNaiyou + "','" + strHiko + "','" + strKokai + "') ";
 						dtQueryDate = dtQueryDate.AddDays(7);
-						dtQueryDateEND = dtQueryDate.AddDays(7);
+						dtQueryDateEND = dtQueryDateEND.AddDays(7);
 						strStartDateTime = dtQueryDate.ToString("yyyy/MM/dd HH:mm:ss");
 						strEndDateTime = dtQueryDateEND.ToString("yyyy/MM/dd HH:mm:ss");
 
@@ -812,7 +813,7 @@ namespace  groupware
 								+ strKensaku + "','" + strNaiyou + "','" + strHiko + "','" + strKokai + "') ";
 						}
 						dtQueryDate = dtQueryDate.AddDays(1);
-						dtQueryDateEND = dtQueryDate.AddDays(1);
+						dtQueryDateEND = dtQueryDateEND.AddDays(1);
 					}
 
 					cmd = new SqlCommand(strSQL, cn);
@@ -828,7 +829,7 @@ namespace  groupware
 						strSQL = strSQL + "INSERT " + QuoteName("tb_Schedule1_" + strHyouziUserID) + " VALUES('" + strStartDateTime + "','" + strEndDateTime + "','" 
 							+ strKensaku + "','" + strNaiyou + "','" + strHiko + "','" + strKokai + "') ";
 						dtQueryDate = dtQueryDate.AddDays(1);
-						dtQueryDateEND = dtQueryDate.AddDays(1);
+						dtQueryDateEND = dtQueryDateEND.AddDays(1);
 					}
 
 					cmd = new SqlCommand(strSQL, cn);

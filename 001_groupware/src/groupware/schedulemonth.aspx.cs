@@ -760,6 +760,7 @@ namespace groupware
 					if(type.Equals("金")) date = date.AddDays((5 - (int)date.DayOfWeek + 7) % 7);//金に移動
 					if(type.Equals("土")) date = date.AddDays((6 - (int)date.DayOfWeek + 7) % 7);//土に移動
 					if(type.Equals("日")) date = date.AddDays((-(int)date.DayOfWeek + 7) % 7);//日に移動
+					edt = edt.AddDays((date - backup).Days);//終了日時も同じ日に移動
 					//月末まで週ごとにスケジュールをセットする
 					while(date.Month == backup.Month)
 						{
@@ -772,7 +773,7 @@ namespace groupware
 							+",'"+data+"') "
 							;
 						date = date.AddDays(7);
-						edt = date.AddDays(7);
+						edt = edt.AddDays(7);
 						}
 					SqlCommand cmd1 = new SqlCommand(sql, cnn);
 					cmd1.Parameters.Add(new SqlParameter("@Content", st2));
@@ -796,7 +797,7 @@ namespace groupware
 								;
 							}
 						date = date.AddDays(1);
-						edt = date.AddDays(1);
+						edt = edt.AddDays(1);
 						}
 					SqlCommand cmd1 = new SqlCommand(sql, cnn);
 					cmd1.Parameters.Add(new SqlParameter("@Content", st2));
@@ -817,7 +818,7 @@ namespace groupware
 							+",'"+data+"') "
 							;
 						date = date.AddDays(1);
-						edt = date.AddDays(1);
+						edt = edt.AddDays(1);
 						}
 					SqlCommand cmd1 = new SqlCommand(sql, cnn);
 					cmd1.Parameters.Add(new SqlParameter("@Content", st2));
