@@ -135,6 +135,8 @@ namespace Groupware.Tests
 			b.Get("schedulemonth.aspx?year=2010&month=01");
 			Assert.Contains("元日", b.Text("Table2"));
 			Assert.Contains("成人の日", b.Text("Table2"));
+			b.Get("schedulemonth.aspx?year=2005&month=09");
+			Assert.Contains("19 敬老の日", b.Text("Table2"));
 		}
 
 		[Fact]
@@ -208,6 +210,10 @@ namespace Groupware.Tests
 			Assert.Equal(1, Count("SELECT COUNT(*) FROM tb_TimeCard_satou"));
 			Assert.Equal("直行直帰", Servers.Sql("SELECT Bikou FROM tb_TimeCard_satou WHERE Hiniti = '2027/02/05'"));
 			Assert.Contains("直行直帰", b.Text("Table2"));
+			b.Get("timecard.aspx?year=2005&month=09");
+			Assert.Matches("MistyRose;\">\\s*<td[^>]*>19\\(", b.Html);
+			b.Get("timecard.aspx?year=2008&month=05");
+			Assert.Matches("MistyRose;\">\\s*<td[^>]*>6\\(", b.Html);
 		}
 	}
 }

@@ -255,7 +255,7 @@ namespace  groupware
 						if(dtCellDay == DateTime.Parse("2005/01/01") || dtCellDay == DateTime.Parse("2005/01/10") || dtCellDay == DateTime.Parse("2005/02/11")
 						|| dtCellDay == DateTime.Parse("2005/03/20") || dtCellDay == DateTime.Parse("2005/03/21") || dtCellDay == DateTime.Parse("2005/04/29")
 						|| dtCellDay == DateTime.Parse("2005/05/03") || dtCellDay == DateTime.Parse("2005/05/04") || dtCellDay == DateTime.Parse("2005/05/05")
-						|| dtCellDay == DateTime.Parse("2005/07/18") || dtCellDay == DateTime.Parse("2005/09/18") || dtCellDay == DateTime.Parse("2005/09/23")
+						|| dtCellDay == DateTime.Parse("2005/07/18") || dtCellDay == DateTime.Parse("2005/09/19") || dtCellDay == DateTime.Parse("2005/09/23")
 						|| dtCellDay == DateTime.Parse("2005/10/10") || dtCellDay == DateTime.Parse("2005/11/03") || dtCellDay == DateTime.Parse("2005/11/23")
 						|| dtCellDay == DateTime.Parse("2005/12/23"))
 							tc.BackColor = System.Drawing.Color.MistyRose;
@@ -280,7 +280,7 @@ namespace  groupware
 							tc.Text += "<font color=red>こどもの日</font><br>";
 						if(dtCellDay == DateTime.Parse("2005/07/18"))
 							tc.Text += "<font color=red>海の日</font><br>";
-						if(dtCellDay == DateTime.Parse("2005/09/18"))
+						if(dtCellDay == DateTime.Parse("2005/09/19"))
 							tc.Text += "<font color=red>敬老の日</font><br>";
 						if(dtCellDay == DateTime.Parse("2005/09/23"))
 							tc.Text += "<font color=red>秋分の日</font><br>";

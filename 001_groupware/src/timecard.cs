@@ -140,7 +140,7 @@ namespace groupware
 					if (dt2 == DateTime.Parse("2005/05/04")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 国民の休日
 					if (dt2 == DateTime.Parse("2005/05/05")) objTR.BackColor = System.Drawing.Color.MistyRose;	// こどもの日
 					if (dt2 == DateTime.Parse("2005/07/18")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 海の日
-					if (dt2 == DateTime.Parse("2005/09/18")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 敬老の日
+					if (dt2 == DateTime.Parse("2005/09/19")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 敬老の日
 					if (dt2 == DateTime.Parse("2005/09/23")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 秋分の日
 					if (dt2 == DateTime.Parse("2005/10/10")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 体育の日
 					if (dt2 == DateTime.Parse("2005/11/03")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 文化の日
@@ -198,6 +198,7 @@ namespace groupware
 					if (dt2 == DateTime.Parse("2008/05/03")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 憲法記念日
 					if (dt2 == DateTime.Parse("2008/05/04")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 国民の休日
 					if (dt2 == DateTime.Parse("2008/05/05")) objTR.BackColor = System.Drawing.Color.MistyRose;	// こどもの日
+					if (dt2 == DateTime.Parse("2008/05/06")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 振替休日
 					if (dt2 == DateTime.Parse("2008/07/21")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 海の日
 					if (dt2 == DateTime.Parse("2008/09/15")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 敬老の日
 					if (dt2 == DateTime.Parse("2008/09/23")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 秋分の日
@@ -217,6 +218,7 @@ namespace groupware
 					if (dt2 == DateTime.Parse("2009/05/03")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 憲法記念日
 					if (dt2 == DateTime.Parse("2009/05/04")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 国民の休日
 					if (dt2 == DateTime.Parse("2009/05/05")) objTR.BackColor = System.Drawing.Color.MistyRose;	// こどもの日
+					if (dt2 == DateTime.Parse("2009/05/06")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 振替休日
 					if (dt2 == DateTime.Parse("2009/07/20")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 海の日
 					if (dt2 == DateTime.Parse("2009/09/21")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 敬老の日
 					if (dt2 == DateTime.Parse("2009/09/22")) objTR.BackColor = System.Drawing.Color.MistyRose;	// 国民の休日

@@ -242,7 +242,7 @@ namespace groupware
 							|| todaycell == DateTime.Parse("2005/05/04") 
 							|| todaycell == DateTime.Parse("2005/05/05") 
 							|| todaycell == DateTime.Parse("2005/07/18") 
-							|| todaycell == DateTime.Parse("2005/09/18") 
+							|| todaycell == DateTime.Parse("2005/09/19") 
 							|| todaycell == DateTime.Parse("2005/09/23") 
 							|| todaycell == DateTime.Parse("2005/10/10") 
 							|| todaycell == DateTime.Parse("2005/11/03") 
@@ -270,7 +270,7 @@ namespace groupware
 							cell.Text += "<font color=red>こどもの日</font><br>";
 						if(todaycell == DateTime.Parse("2005/07/18"))
 							cell.Text += "<font color=red>海の日</font><br>";
-						if(todaycell == DateTime.Parse("2005/09/18"))
+						if(todaycell == DateTime.Parse("2005/09/19"))
 							cell.Text += "<font color=red>敬老の日</font><br>";
 						if(todaycell == DateTime.Parse("2005/09/23"))
 							cell.Text += "<font color=red>秋分の日</font><br>";

@@ -410,7 +410,7 @@ namespace groupware
 								dtHiduke==DateTime.Parse("2005/03/20") || dtHiduke==DateTime.Parse("2005/03/21") || dtHiduke==DateTime.Parse("2005/04/29") ||
 								dtHiduke==DateTime.Parse("2005/05/03") || dtHiduke==DateTime.Parse("2005/05/04") || dtHiduke==DateTime.Parse("2005/05/05") || 
 								dtHiduke==DateTime.Parse("2005/07/18") ||
-								dtHiduke==DateTime.Parse("2005/09/18") || dtHiduke==DateTime.Parse("2005/09/23") || dtHiduke==DateTime.Parse("2005/10/10") ||
+								dtHiduke==DateTime.Parse("2005/09/19") || dtHiduke==DateTime.Parse("2005/09/23") || dtHiduke==DateTime.Parse("2005/10/10") ||
 								dtHiduke==DateTime.Parse("2005/11/03") || dtHiduke==DateTime.Parse("2005/11/23") || dtHiduke==DateTime.Parse("2005/12/23"))
 								objCell.BackColor = System.Drawing.Color.MistyRose;
 
@@ -424,7 +424,7 @@ namespace groupware
 							if(dtHiduke==DateTime.Parse("2005/05/04")) objCell.Text += "<font color=red>国民の休日</font><br>";
 							if(dtHiduke==DateTime.Parse("2005/05/05")) objCell.Text += "<font color=red>こどもの日</font><br>";
 							if(dtHiduke==DateTime.Parse("2005/07/18")) objCell.Text += "<font color=red>海の日</font><br>";
-							if(dtHiduke==DateTime.Parse("2005/09/18")) objCell.Text += "<font color=red>敬老の日</font><br>";
+							if(dtHiduke==DateTime.Parse("2005/09/19")) objCell.Text += "<font color=red>敬老の日</font><br>";
 							if(dtHiduke==DateTime.Parse("2005/09/23")) objCell.Text += "<font color=red>秋分の日</font><br>";
 							if(dtHiduke==DateTime.Parse("2005/10/10")) objCell.Text += "<font color=red>体育の日</font><br>";
 							if(dtHiduke==DateTime.Parse("2005/11/03")) objCell.Text += "<font color=red>文化の日</font><br>";
@@ -495,7 +495,7 @@ namespace groupware
 						{
 							if(dtHiduke==DateTime.Parse("2008/01/01") || dtHiduke==DateTime.Parse("2008/01/14") || dtHiduke==DateTime.Parse("2008/02/11") ||
 								dtHiduke==DateTime.Parse("2008/03/20") || dtHiduke==DateTime.Parse("2008/04/29") || dtHiduke==DateTime.Parse("2008/05/03") ||
-								dtHiduke==DateTime.Parse("2008/05/04") || dtHiduke==DateTime.Parse("2008/05/05") || dtHiduke==DateTime.Parse("2008/07/21") ||
+								dtHiduke==DateTime.Parse("2008/05/04") || dtHiduke==DateTime.Parse("2008/05/05") || dtHiduke==DateTime.Parse("2008/05/06") || dtHiduke==DateTime.Parse("2008/07/21") ||
 								dtHiduke==DateTime.Parse("2008/09/15") || dtHiduke==DateTime.Parse("2008/09/23") || dtHiduke==DateTime.Parse("2008/10/13") ||
 								dtHiduke==DateTime.Parse("2008/11/03") || dtHiduke==DateTime.Parse("2008/11/23") || dtHiduke==DateTime.Parse("2008/11/24") ||
 								dtHiduke==DateTime.Parse("2008/12/23"))
@@ -509,6 +509,7 @@ namespace groupware
 							if(dtHiduke==DateTime.Parse("2008/05/03")) objCell.Text += "<font color=red>憲法記念日</font><br>";
 							if(dtHiduke==DateTime.Parse("2008/05/04")) objCell.Text += "<font color=red>みどりの日</font><br>";
 							if(dtHiduke==DateTime.Parse("2008/05/05")) objCell.Text += "<font color=red>こどもの日</font><br>";
+							if(dtHiduke==DateTime.Parse("2008/05/06")) objCell.Text += "<font color=red>振替休日</font><br>";
 							if(dtHiduke==DateTime.Parse("2008/07/21")) objCell.Text += "<font color=red>海の日</font><br>";
 							if(dtHiduke==DateTime.Parse("2008/09/15")) objCell.Text += "<font color=red>敬老の日</font><br>";
 							if(dtHiduke==DateTime.Parse("2008/09/23")) objCell.Text += "<font color=red>秋分の日</font><br>";
@@ -522,7 +523,7 @@ namespace groupware
 						{
 							if(dtHiduke==DateTime.Parse("2009/01/01") || dtHiduke==DateTime.Parse("2009/01/12") || dtHiduke==DateTime.Parse("2009/02/11") ||
 								dtHiduke==DateTime.Parse("2009/03/20") || dtHiduke==DateTime.Parse("2009/04/29") || dtHiduke==DateTime.Parse("2009/05/03") ||
-								dtHiduke==DateTime.Parse("2009/05/04") || dtHiduke==DateTime.Parse("2009/05/05") || dtHiduke==DateTime.Parse("2009/07/20") ||
+								dtHiduke==DateTime.Parse("2009/05/04") || dtHiduke==DateTime.Parse("2009/05/05") || dtHiduke==DateTime.Parse("2009/05/06") || dtHiduke==DateTime.Parse("2009/07/20") ||
 								dtHiduke==DateTime.Parse("2009/09/21") ||dtHiduke==DateTime.Parse("2009/09/22") || dtHiduke==DateTime.Parse("2009/09/23") || 
 								dtHiduke==DateTime.Parse("2009/10/12") ||
 								dtHiduke==DateTime.Parse("2009/11/03") || dtHiduke==DateTime.Parse("2009/11/23") || dtHiduke==DateTime.Parse("2009/12/23"))
@@ -536,6 +537,7 @@ namespace groupware
 							if(dtHiduke==DateTime.Parse("2009/05/03")) objCell.Text += "<font color=red>憲法記念日</font><br>";
 							if(dtHiduke==DateTime.Parse("2009/05/04")) objCell.Text += "<font color=red>みどりの日</font><br>";
 							if(dtHiduke==DateTime.Parse("2009/05/05")) objCell.Text += "<font color=red>こどもの日</font><br>";
+							if(dtHiduke==DateTime.Parse("2009/05/06")) objCell.Text += "<font color=red>振替休日</font><br>";
 							if(dtHiduke==DateTime.Parse("2009/07/20")) objCell.Text += "<font color=red>海の日</font><br>";
 							if(dtHiduke==DateTime.Parse("2009/09/21")) objCell.Text += "<font color=red>敬老の日</font><br>";
 							if(dtHiduke==DateTime.Parse("2009/09/22")) objCell.Text += "<font color=red>国民の休日</font><br>";
