@@ -90,6 +90,9 @@ namespace Groupware.Tests
 			Assert.Equal("直帰します", Servers.Sql("SELECT Bikou FROM tb_Ikisaki WHERE UserID = 'satou'"));
 			b.Get("mikisaki.aspx");
 			Assert.Contains("直帰します<br>", b.Html);
+			b.Post("TextBox1=会議中", "Command1=変更");
+			Assert.Contains("会議中<br>", b.Html);
+			Assert.DoesNotContain("直帰します", b.Html);
 		}
 	}
 }
