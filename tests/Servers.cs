@@ -30,7 +30,7 @@ namespace Groupware.Tests
 			string users = Path.Combine(folder, "ntlm_users");
 			File.WriteAllText(users, "GROUPWARE:" + Environment.UserName + ":Tests0nly\n");
 			Environment.SetEnvironmentVariable("NTLM_USER_FILE", users);
-			host = Process.Start(new ProcessStartInfo("bash", Path.Combine(Root, "001_groupware/host/start") + " " + Path.Combine(folder, "groupware.db")) { UseShellExecute = false, RedirectStandardOutput = true });
+			host = Process.Start(new ProcessStartInfo("bash", Path.Combine(Root, "groupware/host/start") + " " + Path.Combine(folder, "groupware.db")) { UseShellExecute = false, RedirectStandardOutput = true });
 			try
 			{
 				var ready = new System.Threading.ManualResetEventSlim();
