@@ -39,7 +39,7 @@ namespace groupware
 		override protected void OnInit(EventArgs e)
 		{
 			//
-			// CCEFORMDATA: この呼び出しは ASP.NET Web Form Designer で必要です。
+			// CODEGEN: この呼び出しは ASP.NET Web Form Designer で必要です。
 			//
 			InitializeComponent();
 			base.OnInit(e);
