@@ -69,9 +69,7 @@ namespace  groupware
 			if(Request.QueryString["month"] != null)
 				strMonth = Request.QueryString["month"].ToString();
 
-			SqlConnection cn = new SqlConnection(strDBConnect);
-
-			try
+			using(SqlConnection cn = new SqlConnection(strDBConnect))
 			{
 				cn.Open();
 
@@ -92,10 +90,6 @@ namespace  groupware
 					Response.Redirect("schedulemember.aspx?year=" + strYear + "&month=" + strMonth + "&user=" + strHyouziUserID);
 					
 				}
-			}
-			finally
-			{
-				if (cn != null) ((IDisposable) cn).Dispose();
 			}
 		}
 		void schedulemember_PreRender(object sender, System.EventArgs e)
@@ -539,11 +533,10 @@ namespace  groupware
 								
 			// データベースから予定を読み出してセットする
 
-			SqlConnection cn = new SqlConnection(strDBConnect);
 			SqlCommand cmd;
 			SqlDataReader dr;
 
-			try
+			using(SqlConnection cn = new SqlConnection(strDBConnect))
 			{
 				cn.Open();
 
@@ -638,11 +631,6 @@ namespace  groupware
 					}
 				}
 				dr.Close();
-			}
-
-			finally
-			{
-				if (cn != null) ((IDisposable) cn).Dispose();
 			}
 		}
 		#region Web フォーム デザイナで生成されたコード 

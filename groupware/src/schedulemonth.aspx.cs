@@ -611,7 +611,7 @@ namespace groupware
 						if(dr1.GetDateTime(1) >= firstcalender.AddDays(i) 
 							&& dr1.GetDateTime(1) < firstcalender.AddDays(i+1))
 							{
-							int rowid = (int)(i/7)*2+1;
+							int rowid = i/7*2+1;
 							int cellid = i%7;
 							Table2.Rows[rowid].Cells[cellid].Text += del + dr1.GetString(3) + HttpUtility.HtmlEncode(dr1.GetString(4));
 							if(dr1.GetString(6)=="1")
@@ -644,7 +644,7 @@ namespace groupware
 						if(dr1.GetDateTime(0) >= firstcalender.AddDays(i) 
 							&& dr1.GetDateTime(0) < firstcalender.AddDays(i+1))
 							{
-							int rowid = (int)(i/7)*2+1;
+							int rowid = i/7*2+1;
 							int cellid = i%7;
 							if(dr1.GetDateTime(0).Equals(dr1.GetDateTime(1)) || cellid == 0)
 								{
