@@ -715,12 +715,12 @@ namespace groupware
 				string strEnd = strHiniti;
 				string strTime = "";
 
-				string strKinsoku = DropDownList10.SelectedItem.Value.ToString();
-				string strMyTopic = TextBox1.Text;
-				string strEvent = TextBox2.Text;
-				string strHenkou="0";
+				string strKurikaesi = DropDownList10.SelectedItem.Value.ToString();
+				string strDaimei = TextBox1.Text;
+				string strSyousai = TextBox2.Text;
+				string strHikoukai="0";
 
-				if(strKinsoku.Equals("単"))
+				if(strKurikaesi.Equals("単"))
 				{
 					if(DropDownList4.SelectedItem.Value.ToString() != "--")
 					{
@@ -742,21 +742,21 @@ namespace groupware
 					}
  
 					string strSQL="INSERT [tb_Schedule1_" + DropDownList14.Items[DropDownList12.SelectedIndex].ToString().Replace("]", "]]")
-						+ "] VALUES(@start,@end,@time,@topic,@event,@henkou)";
+						+ "] VALUES(@start,@end,@time,@daimei,@syousai,@hikoukai)";
 					//クエリ実行
 					objCommand = new SqlCommand(strSQL, objSqlConnect);
 					objCommand.Parameters.Add("@start", SqlDbType.NVarChar).Value = strStart;
 					objCommand.Parameters.Add("@end", SqlDbType.NVarChar).Value = strEnd;
 					objCommand.Parameters.Add("@time", SqlDbType.NVarChar).Value = strTime;
-					objCommand.Parameters.Add("@topic", SqlDbType.NVarChar).Value = strMyTopic;
-					objCommand.Parameters.Add("@event", SqlDbType.NVarChar).Value = strEvent;
-					objCommand.Parameters.Add("@henkou", SqlDbType.NVarChar).Value = strHenkou;
+					objCommand.Parameters.Add("@daimei", SqlDbType.NVarChar).Value = strDaimei;
+					objCommand.Parameters.Add("@syousai", SqlDbType.NVarChar).Value = strSyousai;
+					objCommand.Parameters.Add("@hikoukai", SqlDbType.NVarChar).Value = strHikoukai;
 					objCommand.ExecuteNonQuery();
 				}
 				else
 				{
-					int intKinsoku=int.Parse(strKinsoku);
-					string strEndDate =DateTime.Parse(strHiniti).AddDays(intKinsoku).ToString("yyyy/MM/dd");
+					int intKikan=int.Parse(strKurikaesi);
+					string strEndDate =DateTime.Parse(strHiniti).AddDays(intKikan).ToString("yyyy/MM/dd");
 
 					//最初の日の被らない予定を入力
 					objCommand = new SqlCommand("SELECT COUNT(*) FROM [tb_Schedule2_" + DropDownList14.Items[DropDownList12.SelectedIndex].ToString().Replace("]", "]]") 
@@ -772,20 +772,20 @@ namespace groupware
 					
 					if(intBlank == 0){
 						string strSQL="INSERT [tb_Schedule2_" + DropDownList14.Items[DropDownList12.SelectedIndex].ToString().Replace("]", "]]")
-							+ "] VALUES(@hiniti,@hiniti,@topic,@event) ";
+							+ "] VALUES(@hiniti,@hiniti,@daimei,@syousai) ";
 						objCommand = new SqlCommand("", objSqlConnect);
 
 						//２日目以降の被らない予定を入力
-						for(int i=1; i<intKinsoku; i++)
+						for(int i=1; i<intKikan; i++)
 						{
 							strSQL+="INSERT [tb_Schedule2_" + DropDownList14.Items[DropDownList12.SelectedIndex].ToString().Replace("]", "]]")
-								+ "] VALUES(@day" + i + ",@hiniti,@topic,@event) ";
+								+ "] VALUES(@day" + i + ",@hiniti,@daimei,@syousai) ";
 							objCommand.Parameters.Add("@day" + i, SqlDbType.NVarChar).Value = DateTime.ParseExact(strHiniti, "yyyy/MM/dd", null).AddDays(i).ToString("yyyy/MM/dd");
 						}
 						objCommand.CommandText = strSQL;
 						objCommand.Parameters.Add("@hiniti", SqlDbType.NVarChar).Value = strHiniti;
-						objCommand.Parameters.Add("@topic", SqlDbType.NVarChar).Value = strMyTopic;
-						objCommand.Parameters.Add("@event", SqlDbType.NVarChar).Value = strEvent;
+						objCommand.Parameters.Add("@daimei", SqlDbType.NVarChar).Value = strDaimei;
+						objCommand.Parameters.Add("@syousai", SqlDbType.NVarChar).Value = strSyousai;
 						objCommand.ExecuteNonQuery();
 					}
 				}

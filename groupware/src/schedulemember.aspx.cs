@@ -572,9 +572,9 @@ namespace  groupware
 
 					// 備考アイコンの準備
 					// 詳細情報あるならアイコン表示とツールチップにテキストセットする
-					String strHikoInfo = "";
+					String strBikouInfo = "";
 					if(dr.GetString(5) != "")
-						strHikoInfo = "<img src=\"moreinfo.gif\" alt=\"" + HttpUtility.HtmlEncode(dr.GetString(5)) + "\">";
+						strBikouInfo = "<img src=\"moreinfo.gif\" alt=\"" + HttpUtility.HtmlEncode(dr.GetString(5)) + "\">";
 
 					// スケジュールを適切なセルに挿入していく
 					for(int j = 0; j < ts.Days; j++)
@@ -587,7 +587,7 @@ namespace  groupware
 							if(dr.GetString(6) == "1")
 								Table2.Rows[i].Cells[k].Text += "非公開";
 							else
-								Table2.Rows[i].Cells[k].Text += HttpUtility.HtmlEncode(dr.GetString(4)) + strHikoInfo;
+								Table2.Rows[i].Cells[k].Text += HttpUtility.HtmlEncode(dr.GetString(4)) + strBikouInfo;
 							Table2.Rows[i].Cells[k].Text += "<br>";
 						}
 					}
@@ -604,9 +604,9 @@ namespace  groupware
 						+ dr.GetDateTime(1).ToString("yyyy/MM/dd") + "&year=" + strYear + "&month=" + strMonth
 						+ "\" style=\"color:SkyBlue;text-decoration:none;\"><font size=1>●</font></a>";
 
-					String strHikoInfo = "";
+					String strBikouInfo = "";
 					if(dr.GetString(3) != "")
-						strHikoInfo = "<img src=\"moreinfo.gif\" alt=\"" + HttpUtility.HtmlEncode(dr.GetString(3)) + "\">";
+						strBikouInfo = "<img src=\"moreinfo.gif\" alt=\"" + HttpUtility.HtmlEncode(dr.GetString(3)) + "\">";
 
 					for(int j = 0; j < ts.Days; j++)
 					{
@@ -618,7 +618,7 @@ namespace  groupware
 							{
 								Table2.Rows[i].Cells[k].RowSpan = 1;
 								TableCell tcAdd = new TableCell();
-								tcAdd.Text = strDel + HttpUtility.HtmlEncode(dr.GetString(2)) + strHikoInfo + "<br>";
+								tcAdd.Text = strDel + HttpUtility.HtmlEncode(dr.GetString(2)) + strBikouInfo + "<br>";
 								tcAdd.ColumnSpan = 1;
 								Table2.Rows[i + 1].Cells.Add(tcAdd);
 							}
@@ -680,11 +680,11 @@ namespace  groupware
 				// 時間表示のある予定（TB_Schedule1_）の書込み
 				String strStartDateTime = strQueryDate;
 				String strEndDateTime = strQueryDate;
-				String strKensaku = "";
+				String strZikan = "";
 				
 				String strKurikaesi = DropDownList10.SelectedItem.Text;
 				String strNaiyou = TextBox1.Text.Replace("'", "''");
-				String strHiko = TextBox2.Text.Replace("'", "''");
+				String strBikou = TextBox2.Text.Replace("'", "''");
 				String strKokai = "0";
 
 				// SQL文（共通）
@@ -724,7 +724,7 @@ namespace  groupware
 							+ "/01 " + strQueryTime + ":00");
 					//時間処理用時間記録ーー開始は開始入力時間おわり
 
-					strKensaku = strQueryTime;
+					strZikan = strQueryTime;
 					strStartDateTime += " " + strQueryTime + ":00";
 					if(DropDownList6.SelectedItem.Value.ToString() != "--")
 					{
@@ -735,17 +735,17 @@ namespace  groupware
 							+ "/01 " + strQueryEndTime + ":00");
 						//時間処理用時間記録ーー終了日設定おわり
 
-						DateTime dtStard = DateTime.Parse(strStartDateTime);
+						DateTime dtStart = DateTime.Parse(strStartDateTime);
 						DateTime dtEnd = DateTime.Parse(strEndDateTime);
-						if(dtStard < dtEnd)
-							strKensaku += "-" + strQueryEndTime;
+						if(dtStart < dtEnd)
+							strZikan += "-" + strQueryEndTime;
 					}
 				}
 
 				if(strKurikaesi.Equals("単"))
 				{
 					strSQL = "INSERT " + QuoteName("tb_Schedule1_" + strHyouziUserID) + " VALUES('" + strStartDateTime + "','" + strEndDateTime + "','" 
-						+ strKensaku + "','" + strNaiyou + "','" + strHiko + "','" + strKokai + "')";
+						+ strZikan + "','" + strNaiyou + "','" + strBikou + "','" + strKokai + "')";
 					
 					cmd = new SqlCommand(strSQL, cn);
 					cmd.ExecuteNonQuery();
@@ -776,7 +776,7 @@ namespace  groupware
 					while(dtQueryDate.Month == dtQueryDateBF.Month)	// 予定入力年月の始日曜日から月後半へ入力していく
 					{
 						strSQL = strSQL + "INSERT " + QuoteName("tb_Schedule1_" + strHyouziUserID) + " VALUES('" + strStartDateTime + "','" + strEndDateTime + "','" 
-							+ strKensaku + "','" + strNaiyou + "','" + strHiko + "','" + strKokai + "') ";
+							+ strZikan + "','" + strNaiyou + "','" + strBikou + "','" + strKokai + "') ";
 						dtQueryDate = dtQueryDate.AddDays(7);
 						dtQueryDateEND = dtQueryDateEND.AddDays(7);
 						strStartDateTime = dtQueryDate.ToString("yyyy/MM/dd HH:mm:ss");
@@ -798,7 +798,7 @@ namespace  groupware
 							strEndDateTime = dtQueryDateEND.ToString("yyyy/MM/dd HH:mm:ss");
 
 							strSQL = strSQL + "INSERT " + QuoteName("tb_Schedule1_" + strHyouziUserID) + " VALUES('" + strStartDateTime + "','" + strEndDateTime + "','" 
-								+ strKensaku + "','" + strNaiyou + "','" + strHiko + "','" + strKokai + "') ";
+								+ strZikan + "','" + strNaiyou + "','" + strBikou + "','" + strKokai + "') ";
 						}
 						dtQueryDate = dtQueryDate.AddDays(1);
 						dtQueryDateEND = dtQueryDateEND.AddDays(1);
@@ -815,7 +815,7 @@ namespace  groupware
 						strEndDateTime = dtQueryDateEND.ToString("yyyy/MM/dd HH:mm:ss");
 
 						strSQL = strSQL + "INSERT " + QuoteName("tb_Schedule1_" + strHyouziUserID) + " VALUES('" + strStartDateTime + "','" + strEndDateTime + "','" 
-							+ strKensaku + "','" + strNaiyou + "','" + strHiko + "','" + strKokai + "') ";
+							+ strZikan + "','" + strNaiyou + "','" + strBikou + "','" + strKokai + "') ";
 						dtQueryDate = dtQueryDate.AddDays(1);
 						dtQueryDateEND = dtQueryDateEND.AddDays(1);
 					}
@@ -841,12 +841,12 @@ namespace  groupware
 					{
 						// 連続登録の期間の全日に対して、スケジュール登録を行う
 						strSQL = "INSERT " + QuoteName("tb_Schedule2_" + strHyouziUserID) + " VALUES('" + strQueryDate + "','" + strQueryDate + "','" 
-							+ strNaiyou + "','" + strHiko + "') ";
+							+ strNaiyou + "','" + strBikou + "') ";
 						for(int i = 1; i < nKikan; i++)
 						{
 							strSQL = strSQL + "INSERT " + QuoteName("tb_Schedule2_" + strHyouziUserID) + " VALUES('" 
 								+ DateTime.ParseExact(strQueryDate, "yyyy/MM/dd", null).AddDays(i).ToString("yyyy/MM/dd") + "','" 
-								+ strQueryDate + "','" + strNaiyou + "','" + strHiko + "') ";
+								+ strQueryDate + "','" + strNaiyou + "','" + strBikou + "') ";
 						}
 						cmd = new SqlCommand(strSQL, cn);
 						cmd.ExecuteNonQuery();

@@ -689,16 +689,16 @@ namespace groupware
 				String st = d;
 				//終了日時
 				String ed = d;
-				//繰返し期間終了を表す
-				String ED = "";
+				//表示する時間
+				String time = "";
 				//単発、週、月、平日、毎日、他
 				String type = DropDownList10.SelectedItem.Text;
 				//内容
-				String st2 = TextBox1.Text;
+				String content = TextBox1.Text;
 				//備考
-				String ed2 = TextBox2.Text;
-				//秘書(デフォルトは0)
-				String data = "0";
+				String note = TextBox2.Text;
+				//非公開(デフォルトは0)
+				String secret = "0";
 				//SQL文
 				String sql = "";
 				//期間終わり
@@ -713,7 +713,7 @@ namespace groupware
 				//開始時間指定があれば内部表現を変更
 				if(!DropDownList4.SelectedItem.Value.ToString().Equals("--"))
 					{
-					ED = t;
+					time = t;
 					st = st + " " + t+":00";
 					date = DateTime.Parse(DropDownList1.SelectedItem.Value.ToString()+"/"
 						+DropDownList2.SelectedItem.Value.ToString()+"/01"
@@ -734,20 +734,20 @@ namespace groupware
 						DateTime startdatetime = DateTime.Parse(d + " " + t+":00");
 						DateTime eddatetime = DateTime.Parse(d + " " + t2+":00");
 						if(startdatetime < eddatetime)
-							ED += "-"+t2;//EDで終了時刻を表す
+							time += "-"+t2;//timeで終了時刻も表す
 						}
 					}
 				if(type.Equals("単") || type.Equals("秘"))
 					{
-					//単発のみ秘書ならデータフラグを変更
+					//「秘」なら非公開にする
 					if(type.Equals("秘"))
-						data = "1";
+						secret = "1";
 					//スケジュール(単発)にデータを登録
 					sql = "INSERT tb_Schedule1_"+strUserID
-						+" VALUES('"+st+"','"+ed+"','"+ED+"',@Content,@Note,'"+data+"')";
+						+" VALUES('"+st+"','"+ed+"','"+time+"',@Content,@Note,'"+secret+"')";
 					SqlCommand cmd1 = new SqlCommand(sql, cnn);
-					cmd1.Parameters.Add(new SqlParameter("@Content", st2));
-					cmd1.Parameters.Add(new SqlParameter("@Note", ed2));
+					cmd1.Parameters.Add(new SqlParameter("@Content", content));
+					cmd1.Parameters.Add(new SqlParameter("@Note", note));
 					cmd1.ExecuteNonQuery();
 					}
 				else if(type.Equals("月") || type.Equals("火") || type.Equals("水") || type.Equals("木") || type.Equals("金") || type.Equals("土") || type.Equals("日"))
@@ -767,17 +767,17 @@ namespace groupware
 						sql = sql + "INSERT tb_Schedule1_"+strUserID
 							+" VALUES('"+date.ToString("yyyy/MM/dd HH:mm:ss")
 							+"','"+edt.ToString("yyyy/MM/dd HH:mm:ss")
-							+"','"+ED+"'"
+							+"','"+time+"'"
 							+",@Content"
 							+",@Note"
-							+",'"+data+"') "
+							+",'"+secret+"') "
 							;
 						date = date.AddDays(7);
 						edt = edt.AddDays(7);
 						}
 					SqlCommand cmd1 = new SqlCommand(sql, cnn);
-					cmd1.Parameters.Add(new SqlParameter("@Content", st2));
-					cmd1.Parameters.Add(new SqlParameter("@Note", ed2));
+					cmd1.Parameters.Add(new SqlParameter("@Content", content));
+					cmd1.Parameters.Add(new SqlParameter("@Note", note));
 					cmd1.ExecuteNonQuery();
 					}
 				else if(type.Equals("月-金"))
@@ -790,18 +790,18 @@ namespace groupware
 							sql = sql + "INSERT tb_Schedule1_"+strUserID
 								+" VALUES('"+date.ToString("yyyy/MM/dd HH:mm:ss")
 								+"','"+edt.ToString("yyyy/MM/dd HH:mm:ss")
-								+"','"+ED+"'"
+								+"','"+time+"'"
 								+",@Content"
 								+",@Note"
-								+",'"+data+"') "
+								+",'"+secret+"') "
 								;
 							}
 						date = date.AddDays(1);
 						edt = edt.AddDays(1);
 						}
 					SqlCommand cmd1 = new SqlCommand(sql, cnn);
-					cmd1.Parameters.Add(new SqlParameter("@Content", st2));
-					cmd1.Parameters.Add(new SqlParameter("@Note", ed2));
+					cmd1.Parameters.Add(new SqlParameter("@Content", content));
+					cmd1.Parameters.Add(new SqlParameter("@Note", note));
 					cmd1.ExecuteNonQuery();
 					}
 				else if(type.Equals("毎日"))
@@ -812,17 +812,17 @@ namespace groupware
 						sql = sql + "INSERT tb_Schedule1_"+strUserID
 							+" VALUES('"+date.ToString("yyyy/MM/dd HH:mm:ss")
 							+"','"+edt.ToString("yyyy/MM/dd HH:mm:ss")
-							+"','"+ED+"'"
+							+"','"+time+"'"
 							+",@Content"
 							+",@Note"
-							+",'"+data+"') "
+							+",'"+secret+"') "
 							;
 						date = date.AddDays(1);
 						edt = edt.AddDays(1);
 						}
 					SqlCommand cmd1 = new SqlCommand(sql, cnn);
-					cmd1.Parameters.Add(new SqlParameter("@Content", st2));
-					cmd1.Parameters.Add(new SqlParameter("@Note", ed2));
+					cmd1.Parameters.Add(new SqlParameter("@Content", content));
+					cmd1.Parameters.Add(new SqlParameter("@Note", note));
 					cmd1.ExecuteNonQuery();
 					}
 				else if(type.StartsWith("連"))
@@ -854,8 +854,8 @@ namespace groupware
 								+"','"+d+"',@Content,@Note) ";
 							}
 						cmd1 = new SqlCommand(sql, cnn);
-						cmd1.Parameters.Add(new SqlParameter("@Content", st2));
-						cmd1.Parameters.Add(new SqlParameter("@Note", ed2));
+						cmd1.Parameters.Add(new SqlParameter("@Content", content));
+						cmd1.Parameters.Add(new SqlParameter("@Note", note));
 						cmd1.ExecuteNonQuery();
 						}
 					}
