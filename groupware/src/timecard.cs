@@ -281,11 +281,11 @@ namespace groupware
 				dbConnection.Open();
 
 				SqlCommand dbCommand;
-				string tmp = "SELECT * FROM tb_TimeCard_" + strUserID
+				string strSQL = "SELECT * FROM tb_TimeCard_" + strUserID
 							+ " WHERE Hiniti >= '" + dt.ToString("yyyy/MM/dd")
 							+ "' AND Hiniti < '" + dt.AddMonths(1).ToString("yyyy/MM/dd") +"'"
 							+ " ORDER BY Hiniti";
-				dbCommand = new SqlCommand(tmp, dbConnection);
+				dbCommand = new SqlCommand(strSQL, dbConnection);
 				SqlDataReader dr = dbCommand.ExecuteReader();
 				while (dr.Read())
 				{
@@ -315,18 +315,18 @@ namespace groupware
 				dbConnection.Open();
 
 				SqlCommand dbCommand;
-				string tmp;
+				string strSQL;
 				string strHiniti = strYear + "/" + strMonth + "/" + DropDownList3.SelectedValue;
-				tmp = "SELECT * FROM tb_TimeCard_" + strUserID + " WHERE Hiniti = @Hiniti ";
-				dbCommand = new SqlCommand(tmp, dbConnection);
+				strSQL = "SELECT * FROM tb_TimeCard_" + strUserID + " WHERE Hiniti = @Hiniti ";
+				dbCommand = new SqlCommand(strSQL, dbConnection);
 				dbCommand.Parameters.Add(new SqlParameter("@Hiniti", strHiniti));
 				SqlDataReader dr = dbCommand.ExecuteReader();
 				if (dr.Read())
 				{
 					dr.Close();
 
-					tmp = "UPDATE tb_TimeCard_" + strUserID + " SET Bikou = @Bikou WHERE Hiniti = @Hiniti ";
-					dbCommand = new SqlCommand(tmp, dbConnection);
+					strSQL = "UPDATE tb_TimeCard_" + strUserID + " SET Bikou = @Bikou WHERE Hiniti = @Hiniti ";
+					dbCommand = new SqlCommand(strSQL, dbConnection);
 					dbCommand.Parameters.Add(new SqlParameter("@Bikou", TextBox1.Text));
 					dbCommand.Parameters.Add(new SqlParameter("@Hiniti", strHiniti));
 					dbCommand.ExecuteNonQuery();
@@ -335,8 +335,8 @@ namespace groupware
 				{
 					dr.Close();
 
-					tmp = "INSERT tb_TimeCard_" + strUserID + " VALUES(@Hiniti,'','','','',@Bikou)";
-					dbCommand = new SqlCommand(tmp, dbConnection);
+					strSQL = "INSERT tb_TimeCard_" + strUserID + " VALUES(@Hiniti,'','','','',@Bikou)";
+					dbCommand = new SqlCommand(strSQL, dbConnection);
 					dbCommand.Parameters.Add(new SqlParameter("@Hiniti", strHiniti));
 					dbCommand.Parameters.Add(new SqlParameter("@Bikou", TextBox1.Text));
 					dbCommand.ExecuteNonQuery();

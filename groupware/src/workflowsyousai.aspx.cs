@@ -79,21 +79,21 @@ namespace groupware
 				myreader = mycommand.ExecuteReader();
 				while (myreader.Read())
 				{
-					TableRow th = new TableRow();
+					TableRow tr = new TableRow();
 					TableCell tc = new TableCell();
 					tc.Text = myreader.GetString(2);
-					th.Cells.Add(tc);
+					tr.Cells.Add(tc);
 					tc = new TableCell();
 					if (myreader.GetInt32(3) == 0) tc.Text = "";
 					if (myreader.GetInt32(3) == 1) tc.Text = "未判定";
 					if (myreader.GetInt32(3) == 2) tc.Text = "承認";
 					if (myreader.GetInt32(3) == 3) tc.Text = "否認";
 					tc.HorizontalAlign = HorizontalAlign.Center;
-					th.Cells.Add(tc);
+					tr.Cells.Add(tc);
 					tc = new TableCell();
 					tc.Text = HttpUtility.HtmlEncode(myreader.GetString(4));
-					th.Cells.Add(tc);
-					Table3.Rows.Add(th);
+					tr.Cells.Add(tc);
+					Table3.Rows.Add(tr);
 				}
 				myreader.Close();
 			}
