@@ -46,10 +46,10 @@ namespace Groupware.Tests
 			Assert.Contains("・外勤", b.Html);
 			Assert.DoesNotContain("週次会議", b.Html);
 			Assert.Contains("週間予定(3)", b.Text("Link2"));
-			Assert.Contains("ToDo(" + SitePart1Tests.Count("SELECT COUNT(*) FROM tb_Todo_satou") + ")", b.Text("Link3"));
-			Assert.Contains("伝言メモ(" + SitePart1Tests.Count("SELECT COUNT(*) FROM tb_DenwaMemo WHERE UserID = 'satou'") + ")", b.Text("Link4"));
-			Assert.Equal("mscheduleweek.aspx", SitePart1Tests.Link(b, "mscheduleweek"));
-			Assert.Equal("mikisaki.aspx", SitePart1Tests.Link(b, "mikisaki"));
+			Assert.Contains("ToDo(" + SchedulePagesTests.Count("SELECT COUNT(*) FROM tb_Todo_satou") + ")", b.Text("Link3"));
+			Assert.Contains("伝言メモ(" + SchedulePagesTests.Count("SELECT COUNT(*) FROM tb_DenwaMemo WHERE UserID = 'satou'") + ")", b.Text("Link4"));
+			Assert.Equal("mscheduleweek.aspx", SchedulePagesTests.Link(b, "mscheduleweek"));
+			Assert.Equal("mikisaki.aspx", SchedulePagesTests.Link(b, "mikisaki"));
 
 			b.Get("mscheduleweek.aspx");
 			Assert.Contains(DateTime.Today.AddDays(1).ToString("MM/dd"), b.Html);

@@ -5,9 +5,9 @@ using Xunit;
 
 namespace Groupware.Tests
 {
-	// The PC pages' first part over HTTP: login, address book, schedules, time card.
+	// The PC pages over HTTP: login, address book, schedules, time card.
 	[Collection("servers")]
-	public class SitePart1Tests
+	public class SchedulePagesTests
 	{
 		public static Browser As(string id, string password)
 		{

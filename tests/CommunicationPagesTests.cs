@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 using Xunit;
-using static Groupware.Tests.SitePart1Tests;
+using static Groupware.Tests.SchedulePagesTests;
 
 namespace Groupware.Tests
 {
-	// The PC pages' second part over HTTP: whereabouts, bulletin board, circulars, workflow.
+	// The PC pages over HTTP by which users reach each other: whereabouts, bulletin board, circulars, workflow.
 	[Collection("servers")]
-	public class SitePart2Tests
+	public class CommunicationPagesTests
 	{
 		[Fact]
 		public void WhereaboutsOfTheGroupNoGroupAndEveryoneAndARemark()
