@@ -61,8 +61,8 @@ namespace Groupware.Tests
 			Assert.Contains("青木一郎", b.Text("Table2"));
 			Assert.Contains("Smith", b.Text("Table2"));
 			Assert.DoesNotContain("加藤二郎", b.Text("Table2"));
-			var names = new[] { "青木一郎", "加藤二郎", "Smith" };
-			var rows = new[] { "a", "ka", "hoka" };
+			var names = new[] { "青木一郎", "加藤二郎", "Smith", "ンジャイ" };
+			var rows = new[] { "a", "ka", "hoka", "wa" };
 			for (int i = 0; i < rows.Length; i++)
 			{
 				b.Get("address.aspx?gyou=" + rows[i]);

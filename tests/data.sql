@@ -12,6 +12,7 @@ CREATE TABLE [tb_Schedule2_setubi2](Hiniti datetime, StartDate datetime, Daimei 
 INSERT tb_Address VALUES(1, '青木一郎', 'あおきいちろう', 'A商事', '総務', '03-1111-1111', 'aoki@example.com', '東京都', '', '', '', '', '', '', '', '', '')
 INSERT tb_Address VALUES(2, '加藤二郎', 'かとうじろう', 'B工業', '営業', '06-2222-2222', 'katou@example.com', '大阪府', '', '', '', '', '', '', '', '', '')
 INSERT tb_Address VALUES(3, 'Smith', 'Smith', 'A商事', '', '', '', '', '', '', '', '', '', '', '', '', '')
+INSERT tb_Address VALUES(4, 'ンジャイ', 'んじゃい', 'B工業', '', '', '', '', '', '', '', '', '', '', '', '', '')
 INSERT tb_AddressSettei VALUES(1, '住所')
 INSERT tb_AddressSettei VALUES(2, 'FAX')
 INSERT tb_AddressSettei VALUES(3, '携帯')
