@@ -192,10 +192,11 @@ namespace Groupware.Tests
 			b.Post("__EVENTTARGET=DropDownList8", "DropDownList8=プロジェクター");
 			Assert.Contains("プロジェクター", b.Options("DropDownList12"));
 
-			b.Get("schedulegroup.aspx?henni=7");
+			b.Get(Link(b, "henni=7"));
 			Assert.Contains(DateTime.Today.AddDays(7 - (int)DateTime.Today.DayOfWeek).Day + "(", b.Text("Table2"));
 			b.Get(Link(b, "henni=14"));
 			Assert.Contains(DateTime.Today.AddDays(14 - (int)DateTime.Today.DayOfWeek).Day + "(", b.Text("Table2"));
+			Assert.Contains("プロジェクター", b.Options("DropDownList12"));
 		}
 
 		[Fact]

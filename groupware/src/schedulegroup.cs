@@ -594,10 +594,10 @@ namespace groupware
 
 				if(Request.QueryString["henni"] != null)
 				{
-					if(intHenni != 0)	HyperLink1.NavigateUrl="schedulegroup.aspx?group="+strGroupID+"&setubigroup="+strSetubiGroupID;
-					if(intHenni != -7)	HyperLink4.NavigateUrl="schedulegroup.aspx?henni=-7&group="+strGroupID+"&setubigroup="+strSetubiGroupID;
-					if(intHenni != 7)	HyperLink5.NavigateUrl="schedulegroup.aspx?henni=7&group="+strGroupID+"&setubigroup="+strSetubiGroupID;
-					if(intHenni != 14)	HyperLink6.NavigateUrl="schedulegroup.aspx?henni=14&group="+strGroupID+"&setubigroup="+strSetubiGroupID;
+					if(intHenni != 0)	HyperLink1.NavigateUrl="schedulegroup.aspx?group="+strGroupID+"&setubigroup="+strSetubiGroupID+ "&setubi=" + strSetubiID;
+					if(intHenni != -7)	HyperLink4.NavigateUrl="schedulegroup.aspx?henni=-7&group="+strGroupID+"&setubigroup="+strSetubiGroupID+ "&setubi=" + strSetubiID;
+					if(intHenni != 7)	HyperLink5.NavigateUrl="schedulegroup.aspx?henni=7&group="+strGroupID+"&setubigroup="+strSetubiGroupID+ "&setubi=" + strSetubiID;
+					if(intHenni != 14)	HyperLink6.NavigateUrl="schedulegroup.aspx?henni=14&group="+strGroupID+"&setubigroup="+strSetubiGroupID+ "&setubi=" + strSetubiID;
 					HyperLink2.NavigateUrl="schedulegroup.aspx?henni=" + (intHenni - 7) + "&group=" + strGroupID+"&setubigroup="+strSetubiGroupID+ "&setubi=" + strSetubiID;
 					HyperLink3.NavigateUrl="schedulegroup.aspx?henni=" + (intHenni + 7) + "&group=" + strGroupID+"&setubigroup="+strSetubiGroupID+ "&setubi=" + strSetubiID;
 				}
